@@ -9,7 +9,10 @@ namespace MIVENOR.IO
         LogFatalError = 1,
         LogCriticalPath = 3,
         LogKeyValue = 4,
-        LogDetailed = 7
+        LogDetailed = 7,
+        DEBUG = LogDetailed,
+        ERROR = LogFatalError,
+        INFO = LogKeyValue
     };
 
     public class LogUtil
