@@ -843,7 +843,7 @@ namespace CommonWindow
                 return;
             }
             this.description.Text = this.m_error;
-            if (this.m_error.Equals("无法获取短信密码：您已超过每天获取20次的上限。"))
+            if (this.m_error.Equals("您已超过每天获取5次的上限。"))
             {
                 return;
             }

@@ -640,7 +640,7 @@ namespace CommonWindow
                 {
                     if (roots.GetAttribute("resultCode").Equals("200000401"))
                     {
-                        m_error = "用户鉴权失败，请重新登录！";
+                        m_error = "用户鉴权失败，请重新登录:";
                     }
                     else if (roots.GetAttribute("resultCode").Equals("9101"))
                     {
