@@ -76,8 +76,8 @@ namespace CommonWindow
             try
             {
                 System.Reflection.Assembly assem = System.Reflection.Assembly.GetAssembly(typeof(CommonTools));
-                string file = assem.CodeBase.ToLower();
-                file = file.Replace("commonwindow.dll", "update.config");
+                string file = assem.CodeBase;
+                file = file.Substring(0, file.LastIndexOf('/') + 1) + "update.config";
                 XmlDocument xml = new XmlDocument();
                 xml.Load(file);
                 XmlElement xmlElem = xml.DocumentElement;
@@ -280,7 +280,7 @@ namespace CommonWindow
                         {
                             CommonWindow.XMLData.UserInfoTools.writeFile(userinfo.info.user, userinfo.info.pass, "", "", userinfo.info.tabName, userinfo.info.folderPath);
                             session = null;
-                            saveFile(session, filePath, fileName);
+                            shareFile(session, filePath, fileName);
                         }
                         catch (Exception retexception)
                         {
@@ -347,7 +347,7 @@ namespace CommonWindow
                         CommonWindow.XMLData.UserInfoTools.writeFile(userinfo.info.user, userinfo.info.pass, "", "", userinfo.info.tabName, userinfo.info.folderPath);
                        
                         session = null;
-                        selectFile(session, filter);
+                        arrSesstion = selectFile(session, filter);
                 }
             }
                 return arrSesstion;
@@ -468,8 +468,8 @@ namespace CommonWindow
                     try
                     {
                         System.Reflection.Assembly assem = System.Reflection.Assembly.GetAssembly(typeof(CommonTools));
-                        string file = assem.CodeBase.ToLower();
-                        file = file.Replace("commonwindow.dll", "update.config");
+                        string file = assem.CodeBase;
+                        file = file.Substring(0, file.LastIndexOf('/') + 1) + "update.config";
                         XmlDocument xml = new XmlDocument();
                         xml.Load(file);
                         XmlElement xmlElem = xml.DocumentElement;
