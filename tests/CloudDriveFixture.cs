@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -24,6 +25,7 @@ namespace Tests
         public readonly string DriveDir;
         public readonly string UpdateFile;
         private Process m_server;
+        private readonly List<string> m_lines = new List<string>();
 
         public CloudDriveFixture()
         {
@@ -40,7 +42,14 @@ namespace Tests
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
             m_server = Process.Start(psi);
-            m_server.OutputDataReceived += delegate { started.Set(); };
+            m_server.OutputDataReceived += delegate(object sender, DataReceivedEventArgs e)
+            {
+                lock (m_lines)
+                {
+                    m_lines.Add(e.Data);
+                }
+                started.Set();
+            };
             m_server.BeginOutputReadLine();
             Assert.True(started.WaitOne(15000), "the stand-in server did not start");
         }
@@ -51,6 +60,8 @@ namespace Tests
             FormLogin form = new FormLogin();
             form.Shown += delegate
             {
+                // The dialog opens on the tab last signed in with; the account tab's button shows it.
+                ((Button)Find(form, "button2")).PerformClick();
                 form.fxAccount.Text = "13800138000";
                 form.fxPass.Text = "pass1234";
                 form.fxLogin.PerformClick();
@@ -66,6 +77,27 @@ namespace Tests
                 client.Encoding = Encoding.UTF8;
                 client.Headers["Authorization"] = CommonEncode.getAuthorization();
                 return client.UploadString(BaseAddr + path, xml);
+            }
+        }
+
+        /// <summary>
+        /// The server's console lines that start with prefix (e.g. "SMS code for "), after waiting up to
+        /// 5 s for at least atLeast of them: the server prints a request's line after replying.
+        /// </summary>
+        public List<string> ServerLines(string prefix, int atLeast = 0)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(5);
+            while (true)
+            {
+                lock (m_lines)
+                {
+                    List<string> lines = m_lines.FindAll(line => line != null && line.StartsWith(prefix));
+                    if (lines.Count >= atLeast || DateTime.Now > deadline)
+                    {
+                        return lines;
+                    }
+                }
+                Thread.Sleep(50);
             }
         }
 

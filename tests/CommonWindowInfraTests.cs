@@ -33,7 +33,7 @@ namespace Tests
         public void SignInReplyEncryptedByTheServerDecryptsWithTheKeyTheClientDerives()
         {
             string plain = "<root><return>0</return><token>令牌1</token></root>";
-            string secinfo = Hex(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("fetion.com.cn:pass1234")));
+            string secinfo = Hex(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("pass1234")));
             // Server side: key = IV = first 16 chars of UPPER(MD5(UPPER(k) + salt)), AES-128 CBC, PKCS7.
             string serverKey = Hex(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(secinfo.ToUpper() + "YOUR_RESPONSE_KEY_SALT"))).Substring(0, 16);
             byte[] keyBytes = Encoding.ASCII.GetBytes(serverKey);

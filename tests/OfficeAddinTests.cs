@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
@@ -13,22 +14,13 @@ namespace Tests
         public void LoadingReplacesALeftoverBarWithFourButtonsAndShutdownRemovesIt()
         {
             Microsoft.Office.Interop.Word.ApplicationClass word = new Microsoft.Office.Interop.Word.ApplicationClass();
-            word.CommandBars.Add("和彩云", MsoBarPosition.msoBarTop, Type.Missing, true);
             office2k3.Connect connect = Load(word);
+            // A second start finds the bar of the first one left over and replaces it.
+            Start(connect);
 
-            List<string> bars = new List<string>();
-            foreach (CommandBar bar in word.CommandBars)
-            {
-                bars.Add(bar.Name);
-            }
-            Assert.Equal(new[] { "和彩云" }, bars);
-            List<string> captions = new List<string>();
-            foreach (CommandBarButton button in word.CommandBars["和彩云"].Controls)
-            {
-                captions.Add(button.Caption);
-            }
-            Assert.Equal(new[] { "保存", "打开", "分享", "设置" }, captions);
-            Assert.True(word.CommandBars["和彩云"].Visible);
+            CommandBar bar = Assert.Single(word.CommandBars.Cast<CommandBar>());
+            Assert.True(bar.Visible);
+            Assert.Equal(new[] { "保存", "打开", "分享", "设置" }, bar.Controls.Cast<CommandBarButton>().Select(button => button.Caption));
 
             Array custom = new object[0];
             connect.OnBeginShutdown(ref custom);
@@ -40,19 +32,30 @@ namespace Tests
         {
             Microsoft.Office.Interop.Excel.ApplicationClass excel = new Microsoft.Office.Interop.Excel.ApplicationClass();
             Load(excel);
-            Assert.NotNull(excel.CommandBars["和彩云"]);
+            Assert.Equal(4, Assert.Single(excel.CommandBars.Cast<CommandBar>()).Controls.Cast<CommandBarButton>().Count());
             Microsoft.Office.Interop.PowerPoint.ApplicationClass ppt = new Microsoft.Office.Interop.PowerPoint.ApplicationClass();
             Load(ppt);
-            Assert.NotNull(ppt.CommandBars["和彩云"]);
+            Assert.Equal(4, Assert.Single(ppt.CommandBars.Cast<CommandBar>()).Controls.Cast<CommandBarButton>().Count());
         }
 
         /// <summary>
-        /// Loads the add-in as Office does. Under Mono getImage shows one message box per icon
-        /// (AxHost has no COM support); a timer closes them.
+        /// Loads the add-in as Office does.
         /// </summary>
         private static office2k3.Connect Load(object application)
         {
             office2k3.Connect connect = new office2k3.Connect();
+            Array custom = new object[0];
+            connect.OnConnection(application, ext_ConnectMode.ext_cm_Startup, null, ref custom);
+            Start(connect);
+            return connect;
+        }
+
+        /// <summary>
+        /// The host's start-up end, when the add-in builds its bar. Under Mono getImage shows one
+        /// message box per icon (AxHost has no COM support); a timer closes them.
+        /// </summary>
+        private static void Start(office2k3.Connect connect)
+        {
             Array custom = new object[0];
             Timer closer = new Timer();
             closer.Interval = 200;
@@ -66,10 +69,8 @@ namespace Tests
                 forms.ForEach(form => form.Close());
             };
             closer.Start();
-            connect.OnConnection(application, ext_ConnectMode.ext_cm_Startup, null, ref custom);
             connect.OnStartupComplete(ref custom);
             closer.Dispose();
-            return connect;
         }
     }
 }
