@@ -38,7 +38,10 @@ namespace Tests
                     office.Flush();
                 }
                 Registry.CurrentUser.DeleteSubKeyTree(@"Software\Microsoft\Office", false);
-                Registry.ClassesRoot.DeleteSubKeyTree(@"cyNetOfficeTools_Word.cyWordAddin", false);
+                foreach (string progID in new string[] { "cyNetOfficeTools_Word.cyWordAddin", "cyNetOfficeTools_ppt.opptAddin", "cyNetOfficeTools_Excel.cyAddin" })
+                {
+                    Registry.ClassesRoot.DeleteSubKeyTree(progID, false);
+                }
                 Registry.CurrentUser.Flush();
                 Registry.ClassesRoot.Flush();
             }
