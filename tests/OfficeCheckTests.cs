@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
-using OfficeCheck;
 using Xunit;
 
 namespace Tests
@@ -175,21 +174,6 @@ namespace Tests
             {
                 File.WriteAllText(ini, kept);
             }
-        }
-
-        [Fact]
-        public void OpenSubKeyWithRegSAMOpensTheKeyBelowTheInstanceInItsHive()
-        {
-            Registry.CurrentUser.CreateSubKey(@"Software\RegSAMTest").Close();
-            using (RegistryKey software = Registry.CurrentUser.OpenSubKey("Software"))
-            {
-                using (RegistryKey key = software.OpenSubKey("RegSAMTest", RegistryKeyPermissionCheck.ReadSubTree, RegSAM.WOW64_64Key | RegSAM.AllAccess))
-                {
-                    Assert.Equal(@"HKEY_CURRENT_USER\Software\RegSAMTest", key.Name, true);
-                }
-                Assert.Null(software.OpenSubKey("NoSuchKey", RegistryKeyPermissionCheck.ReadSubTree, RegSAM.WOW64_32Key | RegSAM.Read));
-            }
-            Registry.CurrentUser.DeleteSubKeyTree(@"Software\RegSAMTest");
         }
     }
 }

@@ -30,7 +30,6 @@ namespace CommonWindow
         {
             label1 = new System.Windows.Forms.Label();
             linkText = new System.Windows.Forms.TextBox();
-            copyBtn = new System.Windows.Forms.Button();
             delBtn = new System.Windows.Forms.Button();
             closeBtn = new System.Windows.Forms.Button();
             description = new System.Windows.Forms.Label();
@@ -52,17 +51,6 @@ namespace CommonWindow
             linkText.ReadOnly = true;
             linkText.Size = new System.Drawing.Size(514, 25);
             linkText.TabIndex = 1;
-            // 
-            // copyBtn
-            // 
-            copyBtn.Enabled = false;
-            copyBtn.Location = new System.Drawing.Point(120, 95);
-            copyBtn.Name = "copyBtn";
-            copyBtn.Size = new System.Drawing.Size(97, 34);
-            copyBtn.TabIndex = 2;
-            copyBtn.Text = "复制链接";
-            copyBtn.UseVisualStyleBackColor = true;
-            copyBtn.Click += new System.EventHandler(this.copyBtn_Click);
             // 
             // delBtn
             // 
@@ -103,7 +91,6 @@ namespace CommonWindow
             this.Controls.Add(description);
             this.Controls.Add(closeBtn);
             this.Controls.Add(delBtn);
-            this.Controls.Add(copyBtn);
             this.Controls.Add(linkText);
             this.Controls.Add(label1);
             this.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
@@ -124,7 +111,6 @@ namespace CommonWindow
 
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.TextBox linkText;
-        private System.Windows.Forms.Button copyBtn;
         private System.Windows.Forms.Button delBtn;
         private System.Windows.Forms.Button closeBtn;
         private System.Windows.Forms.Label description;

@@ -71,7 +71,6 @@ namespace CommonWindow
             }
             m_linkID = rv[0];
             linkText.Text = link;
-            copyBtn.Enabled = true;
             delBtn.Enabled = true;
             setDes("分享链接已生成", true);
         }
@@ -97,7 +96,6 @@ namespace CommonWindow
             if (resultCode.Equals("0"))
             {
                 linkText.Text = "";
-                copyBtn.Enabled = false;
                 setDes("已取消分享", true);
             }
             else
@@ -120,22 +118,6 @@ namespace CommonWindow
         {
             description.ForeColor = succeed ? System.Drawing.Color.Green : System.Drawing.Color.Red;
             description.Text = des;
-        }
-
-        /*
-         * 复制链接
-         */
-        private void copyBtn_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                Clipboard.SetText(linkText.Text);
-                setDes("链接已复制", true);
-            }
-            catch (Exception)
-            {
-                setDes("复制失败，请手动复制链接", false);
-            }
         }
 
         /*

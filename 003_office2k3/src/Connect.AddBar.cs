@@ -29,7 +29,6 @@ namespace office2k3
 			button.Caption = caption;
 			button.Style = MsoButtonStyle.msoButtonIconAndCaption;
 			button.Picture = getImage(image);
-			button.Tag = caption;
 			return button;
 		}
 	}

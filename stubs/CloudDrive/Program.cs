@@ -154,8 +154,6 @@ namespace CloudDriveStandIn
                     return doc.DocumentElement.Name == "getOutLink" ? ShareLink(doc) : WithdrawLink(doc);
                 case "/devapp/IDiskInfo":
                     return DiskInfo(Get(doc, "MSISDN"));
-                case "/devapp/ILog":
-                    return Xml("<result resultCode=\"0\"/>", "0");
             }
             return NotFound();
         }
@@ -375,7 +373,10 @@ namespace CloudDriveStandIn
         {
             foreach (XmlNode item in doc.GetElementsByTagName("item"))
             {
-                s_links.Remove(item.InnerText);
+                if (!s_links.Remove(item.InnerText))
+                {
+                    return Xml("<delOutLinkRsp resultCode=\"9438\"/>", "9438");
+                }
             }
             return Xml("<delOutLinkRsp resultCode=\"0\"/>", "0");
         }

@@ -19,8 +19,6 @@ namespace Microsoft.Office.Core
 
     public enum MsoButtonStyle
     {
-        msoButtonIcon = 1,
-        msoButtonCaption = 2,
         msoButtonIconAndCaption = 3
     }
 
@@ -130,10 +128,6 @@ namespace Microsoft.Office.Core
         }
 
         public string Caption { get; set; }
-
-        public string Tag { get; set; }
-
-        public bool Visible { get; set; }
     }
 
     public class CommandBarButton : CommandBarControl
