@@ -451,6 +451,22 @@ namespace CommonWindow
                 return null;
             }
         }
+        /*
+         * 回调在线程池线程上，转到界面线程
+         */
+        public static void runOnUI(Control control, Action act)
+        {
+            try
+            {
+                if (!control.IsDisposed)
+                {
+                    control.Invoke(act);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
         public static void checkUpdate(Boolean checkUpdateInOptionForm)
         {
             int delaytime = 10000;

@@ -37,27 +37,10 @@ namespace CommonWindow
             c.sendHTTPRequest(CommonURLs.getShareLinkURL(), CommonXML.serializeGetShareLinkXML(info.info.user, m_contentID), true);
         }
 
-        /*
-         * 回调在线程池线程上，转到界面线程
-         */
-        private void runOnUI(Action act)
-        {
-            try
-            {
-                if (!this.IsDisposed)
-                {
-                    this.Invoke(act);
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
         private void callback_getLinkResponse(string responseXML)
         {
             m_responseXML = responseXML;
-            runOnUI(new Action(showLink));
+            CommonTools.runOnUI(this, new Action(showLink));
         }
 
         private void showLink()
@@ -78,7 +61,7 @@ namespace CommonWindow
         private void callback_delLinkResponse(string responseXML)
         {
             m_responseXML = responseXML;
-            runOnUI(new Action(showDelLink));
+            CommonTools.runOnUI(this, new Action(showDelLink));
         }
 
         private void showDelLink()
@@ -107,7 +90,7 @@ namespace CommonWindow
 
         private void callback_reqHttpError(string errorMsg)
         {
-            runOnUI(new Action(delegate()
+            CommonTools.runOnUI(this, new Action(delegate()
             {
                 delBtn.Enabled = m_linkID != null && linkText.Text != "";
                 setDes(errorMsg, false);

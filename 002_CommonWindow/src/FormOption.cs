@@ -35,27 +35,10 @@ namespace CommonWindow
             c.sendHTTPRequest(CommonURLs.getDiskInfoURL(), CommonXML.serializeDiskInfoRequestXML(info.info.user), true);
         }
 
-        /*
-         * 回调在线程池线程上，转到界面线程
-         */
-        private void runOnUI(Action act)
-        {
-            try
-            {
-                if (!this.IsDisposed)
-                {
-                    this.Invoke(act);
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
         private void callback_diskInfoResponse(string responseXML)
         {
             m_responseXML = responseXML;
-            runOnUI(new Action(showDiskInfo));
+            CommonTools.runOnUI(this, new Action(showDiskInfo));
         }
 
         private void showDiskInfo()
@@ -81,7 +64,7 @@ namespace CommonWindow
         private void callback_logoutResponse(string responseXML)
         {
             m_responseXML = responseXML;
-            runOnUI(new Action(logoutDone));
+            CommonTools.runOnUI(this, new Action(logoutDone));
         }
 
         private void logoutDone()
@@ -102,7 +85,7 @@ namespace CommonWindow
 
         private void callback_reqHttpError(string errorMsg)
         {
-            runOnUI(new Action(delegate()
+            CommonTools.runOnUI(this, new Action(delegate()
             {
                 logoutBtn.Enabled = true;
                 description.Text = errorMsg;
