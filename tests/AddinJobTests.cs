@@ -130,6 +130,27 @@ namespace Tests
             Assert.True(other.Count == 0, string.Join("\n", other));
         }
 
+        // Signs in on the account tab of form with the stand-in's account and password.
+        private static void AccountSignIn(FormLogin form, string password)
+        {
+            Click(form, "button2");
+            form.fxAccount.Text = "13800138000";
+            form.fxPass.Text = password;
+            form.fxLogin.PerformClick();
+        }
+
+        // In the sign-in dialog that an expired sign-in brings back: signs in with the account.
+        private static bool SignInAgain()
+        {
+            FormLogin login = Shown<FormLogin>();
+            if (login == null)
+            {
+                return false;
+            }
+            AccountSignIn(login, "pass1234");
+            return true;
+        }
+
         private static DialogResult RunSignIn(FormLogin form, params Func<bool>[] steps)
         {
             DialogResult result = DialogResult.None;
@@ -147,6 +168,25 @@ namespace Tests
         {
             office2k3.Connect connect = new office2k3.Connect();
             Array custom = new object[0];
+            return Drive(delegate
+            {
+                connect.OnConnection(app, ext_ConnectMode.ext_cm_Startup, null, ref custom);
+                connect.OnStartupComplete(ref custom);
+            }, delegate
+            {
+                foreach (CommandBarButton button in connect.getCommandBars().Cast<CommandBar>().Single().Controls)
+                {
+                    if (button.Caption == caption)
+                    {
+                        LetLinkPaintFail(button.Execute);
+                    }
+                }
+            }, caption, steps);
+        }
+
+        /// <summary>Press's timer around load, then act (named what), which shows dialogs.</summary>
+        private static List<Type> Drive(Action load, Action act, string what, params Func<bool>[] steps)
+        {
             bool loading = true;
             int next = 0;
             DateTime deadline = DateTime.Now.AddSeconds(20);
@@ -174,18 +214,11 @@ namespace Tests
                 }
             };
             timer.Start();
-            connect.OnConnection(app, ext_ConnectMode.ext_cm_Startup, null, ref custom);
-            connect.OnStartupComplete(ref custom);
+            load();
             loading = false;
-            foreach (CommandBarButton button in connect.getCommandBars().Cast<CommandBar>().Single().Controls)
-            {
-                if (button.Caption == caption)
-                {
-                    LetLinkPaintFail(button.Execute);
-                }
-            }
+            act();
             timer.Dispose();
-            Assert.True(next == steps.Length, "step " + (next + 1) + " of " + steps.Length + " after " + caption + " did not finish; dialogs seen: " + string.Join(", ", seen));
+            Assert.True(next == steps.Length, "step " + (next + 1) + " of " + steps.Length + " after " + what + " did not finish; dialogs seen: " + string.Join(", ", seen));
             return seen;
         }
 
@@ -208,6 +241,56 @@ namespace Tests
 
             Assert.Equal(Path.Combine(Path.GetTempPath(), "rensaRa", "周报.docx"), word.ActiveDocument.FullName);
             Assert.Equal("word text", File.ReadAllText(word.ActiveDocument.FullName));
+            // The folder remembered for the file is the one it was picked in, the drive's root.
+            Assert.Equal(FormSaveFile2.ROOT, GlobalData.m_dictionaryPathAndFolderID[word.ActiveDocument.FullName]);
+        }
+
+        [Fact]
+        public void OpeningAFolderWhileTheNextPageLoadsIsRefused()
+        {
+            string folder = Path.Combine(m_drive.DriveDir, "翻页中");
+            Directory.CreateDirectory(Path.Combine(folder, "子"));
+            for (int i = 0; i < 200; i++)
+            {
+                File.WriteAllText(Path.Combine(folder, "f" + i.ToString("D3") + ".txt"), "x");
+            }
+            try
+            {
+                m_drive.SignIn();
+                FormOpenFile2 form = new FormOpenFile2("word2003");
+                MethodInfo scrollToEnd = typeof(FormOpenFile2).GetMethod("m_listView_ScrollToEnd", BindingFlags.NonPublic | BindingFlags.Instance);
+                string said = null;
+
+                CloudDriveFixture.Run(form, 20000,
+                    Pick("翻页中"),
+                    () => CloudDriveFixture.Find(form, "currentPageLabel").Text == "已加载200项,共201项",
+                    delegate
+                    {
+                        // The list scrolled to its end asks for the next page; 子 is opened before it comes back.
+                        scrollToEnd.Invoke(form, new object[] { null, new ScrollEventArgs(ScrollEventType.EndScroll, 199) });
+                        Row(form, "子").Selected = true;
+                        Click(form, "openBtn");
+                        said = CloudDriveFixture.Find(form, "description").Text;
+                        return true;
+                    },
+                    delegate
+                    {
+                        if (CloudDriveFixture.Find(form, "loading").Visible)
+                        {
+                            return false;
+                        }
+                        form.Close();
+                        return true;
+                    });
+
+                Assert.Equal("请等待前一个请求返回！", said);
+                Assert.Equal("已加载201项,共201项", CloudDriveFixture.Find(form, "currentPageLabel").Text);
+                Assert.Equal(1, CloudDriveFixture.Find(form, "folderPaths").Controls.Count);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
@@ -246,6 +329,57 @@ namespace Tests
             Assert.Equal("保存成功！", said);
             Assert.DoesNotContain(typeof(FormUpload), seen);
             Assert.Equal(uploads + 1, m_drive.ServerLines("POST /upload/").Count);
+        }
+
+        [Fact]
+        public void SaveWithNoDocumentOpenTellsTheUser()
+        {
+            m_drive.SignIn();
+
+            Press(new Microsoft.Office.Interop.Word.ApplicationClass(), "保存", delegate
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Text == "错误提示");
+                if (box == null)
+                {
+                    return false;
+                }
+                box.Close();
+                return true;
+            });
+        }
+
+        [Fact]
+        public void SaveAndShareWithAnExpiredSignInSignInAgainAndHandBackTheNewSession()
+        {
+            m_drive.SignIn();
+            string saving = LocalFile("纪要.docx", "minutes " + Guid.NewGuid());
+            string sharing = LocalFile("议程.docx", "agenda " + Guid.NewGuid());
+            string[] saved = null;
+            string[] shared = null;
+            string link = null;
+
+            UserInfoTools.writeFile("13800138000", "", "expired", "x", "tabPage1", "");
+            Drive(delegate { }, () => LetLinkPaintFail(() => saved = CommonTools.saveFile(null, saving, "纪要.docx")), "saveFile", SignInAgain, PressSave);
+            string afterSave = UserInfoTools.readFile().info.token;
+            UserInfoTools.writeFile("13800138000", "", "expired", "x", "tabPage1", "");
+            Drive(delegate { }, () => LetLinkPaintFail(() => shared = CommonTools.shareFile(null, sharing, "议程.docx")), "shareFile", SignInAgain, PressSave, delegate
+            {
+                FormGetShareLink share = Shown<FormGetShareLink>();
+                link = share == null ? "" : CloudDriveFixture.Find(share, "linkText").Text;
+                if (link == "")
+                {
+                    return false;
+                }
+                share.Close();
+                return true;
+            });
+
+            Assert.False(string.IsNullOrEmpty(afterSave));
+            Assert.Equal(afterSave, saved[0]);
+            Assert.StartsWith(m_drive.BaseAddr + "/upload/", saved[1]);
+            Assert.Equal(File.ReadAllBytes(saving), File.ReadAllBytes(Path.Combine(m_drive.DriveDir, "纪要.docx")));
+            Assert.Equal(UserInfoTools.readFile().info.token, shared[0]);
+            Assert.Equal(File.ReadAllBytes(sharing), new WebClient().DownloadData(link));
         }
 
         [Fact]
@@ -298,13 +432,38 @@ namespace Tests
         }
 
         [Fact]
-        public void SmsCodeFromTheServerSignsIn()
+        public void AccountSignInKeepsThePasswordEncryptedAndOffersItNextTime()
+        {
+            m_drive.SignIn();
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "rensaRa", "UserInfo.data");
+            FormLogin form = new FormLogin();
+            string offered = null;
+
+            RunSignIn(form, delegate
+            {
+                offered = form.fxPass.Text;
+                form.Close();
+                return true;
+            });
+
+            Assert.DoesNotContain("pass1234", File.ReadAllText(file));
+            Assert.Equal("pass1234", offered);
+        }
+
+        [Fact]
+        public void SmsCodeFromTheServerSignsInAfterAFailedAccountSignIn()
         {
             const string prefix = "SMS code for 13800138000: ";
             int codes = m_drive.ServerLines(prefix).Count;
             FormLogin form = new FormLogin();
 
             DialogResult result = RunSignIn(form,
+                delegate
+                {
+                    AccountSignIn(form, "wrong");
+                    return true;
+                },
+                () => CloudDriveFixture.Find(form, "description").Text.Trim() != "",
                 delegate
                 {
                     Click(form, "button3");
@@ -341,10 +500,7 @@ namespace Tests
             RunSignIn(form,
                 delegate
                 {
-                    Click(form, "button2");
-                    form.fxAccount.Text = "13800138000";
-                    form.fxPass.Text = "wrong";
-                    form.fxLogin.PerformClick();
+                    AccountSignIn(form, "wrong");
                     return true;
                 },
                 delegate

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Windows.Forms;
+using System.Xml;
 using CommonWindow;
 using CommonWindow.XMLData;
 using Xunit;
@@ -109,6 +110,43 @@ namespace Tests
         }
 
         [Fact]
+        public void SaveNotForSharingStaysOpenSayingSavedWhenTheServerHasTheFile()
+        {
+            m_drive.SignIn();
+            UserInfoTools.setFolderPath("");
+            PutFile("同.txt", "same " + m_drive.DriveDir);
+            string local = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(local, "same " + m_drive.DriveDir);
+            FormSaveFile2 form = new FormSaveFile2(local, false);
+            string said = null;
+
+            DialogResult result = CloudDriveFixture.Run(form, 15000,
+                delegate
+                {
+                    if (!CloudDriveFixture.Find(form, "currentPageLabel").Text.StartsWith("已加载"))
+                    {
+                        return false;
+                    }
+                    ((Button)CloudDriveFixture.Find(form, "saveBtn")).PerformClick();
+                    return true;
+                },
+                delegate
+                {
+                    said = CloudDriveFixture.Find(form, "description").Text;
+                    if (said != "保存成功！")
+                    {
+                        return false;
+                    }
+                    form.Close();
+                    return true;
+                });
+            File.Delete(local);
+
+            Assert.Equal("保存成功！", said);
+            Assert.Equal(DialogResult.Cancel, result);
+        }
+
+        [Fact]
         public void OptionsShowDiskSpaceSaveBothChoicesAndLogOutSoTheTokenIsDropped()
         {
             m_drive.SignIn();
@@ -137,6 +175,17 @@ namespace Tests
             Assert.Equal("True", info.info.enableFolderPath);
             // The token is still in the file (configShow clears it), but the server has dropped it.
             Assert.Equal(DialogResult.Abort, CloudDriveFixture.Run(new FormOption(), 15000));
+        }
+
+        [Fact]
+        public void BehaviourLogCarriesItsChannelInOneItemDocument()
+        {
+            XmlDocument log = new XmlDocument();
+            log.LoadXml(CommonXML.serializeLogXML("分享", "13800138000"));
+            XmlDocument item = new XmlDocument();
+            item.LoadXml(log.SelectSingleNode("/recordOprLogEx/userBehaviorLog/item").InnerText);
+
+            Assert.Equal("10000029", item.SelectSingleNode("/itemroot/reqChannel").InnerText);
         }
 
         [Fact]

@@ -203,7 +203,7 @@ namespace CommonWindow
                         {
                             CommonWindow.XMLData.UserInfoTools.writeFile(userinfo.info.user, userinfo.info.pass, "", "", userinfo.info.tabName, userinfo.info.folderPath);
                             session = null;
-                            saveFile(session, filePath, fileName);
+                            arrSesstion = saveFile(session, filePath, fileName);
                         }
                         catch (Exception retexception)
                         {
@@ -280,7 +280,7 @@ namespace CommonWindow
                         {
                             CommonWindow.XMLData.UserInfoTools.writeFile(userinfo.info.user, userinfo.info.pass, "", "", userinfo.info.tabName, userinfo.info.folderPath);
                             session = null;
-                            shareFile(session, filePath, fileName);
+                            arrSesstion = shareFile(session, filePath, fileName);
                         }
                         catch (Exception retexception)
                         {
@@ -521,6 +521,10 @@ namespace CommonWindow
                     }
                     catch(Exception)
                     {
+                        if (checkUpdateInOptionForm)
+                        {
+                            MessageBox.Show("检查更新失败，请检查网络是否正常", "更新提醒");
+                        }
                     }
                 });
 

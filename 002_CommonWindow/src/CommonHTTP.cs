@@ -48,7 +48,7 @@ namespace CommonWindow
             catch(Exception)
             {
                 m_ctrlcallback.Invoke("请检查网络是否正常");
-                return true;
+                return false;
             }
             return true;
         }
@@ -61,11 +61,12 @@ namespace CommonWindow
 
                 if (webRequest != null)
                 {
-                    Stream stm = webRequest.EndGetRequestStream(asynchronousResult);
-
-                    byte[] buffer = Encoding.UTF8.GetBytes(m_reqXML);
-                    stm.Write(buffer, 0, buffer.Length);
-                    stm.Close();
+                    using (Stream stm = webRequest.EndGetRequestStream(asynchronousResult))
+                    {
+                        byte[] buffer = Encoding.UTF8.GetBytes(m_reqXML);
+                        stm.Write(buffer, 0, buffer.Length);
+                        stm.Close();
+                    }
 
                     IAsyncResult result = webRequest.BeginGetResponse(new AsyncCallback(processHttpResponse), webRequest);
                     ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, TimeoutCallback, webRequest, 4000, true);
@@ -83,17 +84,18 @@ namespace CommonWindow
             {
                 HttpWebRequest webRequest = (HttpWebRequest)asynchronousResult.AsyncState;
 
-                HttpWebResponse myHttpWebResponse = (HttpWebResponse)webRequest.EndGetResponse(asynchronousResult);
+                using (HttpWebResponse myHttpWebResponse = (HttpWebResponse)webRequest.EndGetResponse(asynchronousResult))
+                {
+                    //post 结果
+                    Stream streamResponse = myHttpWebResponse.GetResponseStream();
+                    StreamReader streamRead = new StreamReader(streamResponse, Encoding.UTF8);
+                    string strRecvXML = streamRead.ReadToEnd();
 
-                //post 结果
-                Stream streamResponse = myHttpWebResponse.GetResponseStream();
-                StreamReader streamRead = new StreamReader(streamResponse, Encoding.UTF8);
-                string strRecvXML = streamRead.ReadToEnd();
+                    m_callback.Invoke(strRecvXML);
 
-                m_callback.Invoke(strRecvXML);
-
-                streamRead.Close();
-                streamResponse.Close();
+                    streamRead.Close();
+                    streamResponse.Close();
+                }
             }
             catch (Exception e)
             {

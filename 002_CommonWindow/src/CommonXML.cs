@@ -397,8 +397,7 @@ namespace CommonWindow
             xmlElem2 = xmlDoc.CreateElement("item");
             xmlElem.AppendChild(xmlElem2);
 
-            // itemroot is never attached to the document. It only serves as a container whose
-            // InnerXml is copied into item.
+            // itemroot is never attached to the document. Its markup is copied into item.
             xmlElemRoot = xmlDoc.CreateElement("itemroot");
 
             //行为描述信息
@@ -422,7 +421,7 @@ namespace CommonWindow
             xmlElemRoot.AppendChild(xmlElemowner);
 
             //请求渠道
-            xmlElemReqChunnel = xmlDoc.CreateElement("reqChunnel");
+            xmlElemReqChunnel = xmlDoc.CreateElement("reqChannel");
             // The request channel and the device fields below are fixed values, identifying a
             // Windows PC client.
             xmlElemReqChunnel.InnerText = "10000029";
@@ -457,10 +456,10 @@ namespace CommonWindow
             xmlElemRoot.AppendChild(xmlElemClientVer);
 
 
-            // Setting InnerXml parses the string, so item gets a real CDATA section holding only
-            // the children of itemroot, without the itemroot tag itself. If key or owner contains
-            // "]]>", the section ends early and this line throws XmlException.
-            xmlElem2.InnerXml = "<![CDATA[" + xmlElemRoot.InnerXml + "]]>";
+            // Setting InnerXml parses the string, so item gets a real CDATA section holding the
+            // itemroot document. If key or owner contains "]]>", the section ends early and this
+            // line throws XmlException.
+            xmlElem2.InnerXml = "<![CDATA[" + xmlElemRoot.OuterXml + "]]>";
 
 
 

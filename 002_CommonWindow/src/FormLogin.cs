@@ -788,13 +788,13 @@ namespace CommonWindow
         private void FormLogin_Load(object sender, EventArgs e)
         {
             UserInfo userInfo = UserInfoTools.readFile();
-            if (userInfo != null)
+            if (userInfo != null && userInfo.info != null)
             {
                 this.fxAccount.Text = userInfo.info.user;
                 this.tbPhoneNum.Text = userInfo.info.user;
                 if (userInfo.info.tabName != null && userInfo.info.tabName.Equals("tabPage1"))
                 {
-                    this.fxPass.Text = userInfo.info.pass;
+                    this.fxPass.Text = UserInfoTools.unprotectPass(userInfo.info.pass);
                 }
             }
             this.initTextbox();
@@ -883,7 +883,7 @@ namespace CommonWindow
                 this.description.Text = errorMsg;
             }
             UserInfo userInfo = UserInfoTools.readFile();
-            if (userInfo != null && userInfo.info.user != null && !this.tbPhoneNum.Text.Equals(userInfo.info.user))
+            if (userInfo != null && userInfo.info != null && userInfo.info.user != null && !this.tbPhoneNum.Text.Equals(userInfo.info.user))
             {
                 UserInfoTools.writeFile(this.tbPhoneNum.Text, "", "", "", "", "");
             }
@@ -927,12 +927,15 @@ namespace CommonWindow
 
         private static ManualResetEvent allDone = new ManualResetEvent(false);
 
+        private Thread m_counter;
+
         private void button1_Click(object sender, EventArgs e)
         {
             m_loginTabPage = "tabPage2";
             this.m_GetMsgAccount = this.tbPhoneNum.Text.Trim();
             this.m_phoneMessage = this.txPhoneMessage.Text;
             this.m_fetionToken = null;
+            this.m_UnifyLoginSecInfo = null;
             string str = CommonURLs.getloginURL();
             if (!CommonTools.isNumberic(this.m_GetMsgAccount) || this.m_GetMsgAccount.Length != 11)
             {
@@ -963,7 +966,14 @@ namespace CommonWindow
                 this.description.Text = "请输入正确的中国移动手机号码！";
                 return;
             }
+            // A countdown still running after a failed request ends before the new one starts.
+            if (this.m_counter != null)
+            {
+                this.m_counter.Abort();
+            }
             Thread thread = new Thread(new ThreadStart(this.Counter));
+            thread.IsBackground = true;
+            this.m_counter = thread;
             thread.Start();
             Control.CheckForIllegalCrossThreadCalls = false;
             this.m_GetMsgMode = "0";
@@ -1114,7 +1124,11 @@ namespace CommonWindow
                                 this.m_error = "暂时冻结该用户账户2小时！";
 
                             }
-                          
+                            else
+                            {
+                                this.m_error = "用户名或密码不正确！";
+                            }
+                            this.loading.Visible = false;
                             return false;
                         }
                         if (xmlElement.Name == "usrPwd" && xmlElement.InnerText != "0")
@@ -1171,11 +1185,11 @@ namespace CommonWindow
                     {
                         if (userInfo.info.folderPath != null)
                         {
-                            UserInfoTools.writeFile(this.m_GetMsgAccount, m_phoneMessage, m_logintoken, m_loginId, m_loginTabPage, userInfo.info.folderPath);
+                            UserInfoTools.writeFile(this.m_GetMsgAccount, UserInfoTools.protectPass(m_phoneMessage), m_logintoken, m_loginId, m_loginTabPage, userInfo.info.folderPath);
                         }
                         else
                         {
-                            UserInfoTools.writeFile(this.m_GetMsgAccount, m_phoneMessage, m_logintoken, m_loginId, m_loginTabPage, "");
+                            UserInfoTools.writeFile(this.m_GetMsgAccount, UserInfoTools.protectPass(m_phoneMessage), m_logintoken, m_loginId, m_loginTabPage, "");
                         }
 
                         if (userInfo.info.enableFolderPath != null && userInfo.info.enableFolderPath.Equals("True"))
@@ -1185,7 +1199,7 @@ namespace CommonWindow
                     }
                     else
                     {
-                        UserInfoTools.writeFile(this.m_GetMsgAccount, m_phoneMessage, m_logintoken, m_loginId, m_loginTabPage, "");
+                        UserInfoTools.writeFile(this.m_GetMsgAccount, UserInfoTools.protectPass(m_phoneMessage), m_logintoken, m_loginId, m_loginTabPage, "");
                     }
 
 
@@ -1310,7 +1324,7 @@ namespace CommonWindow
             try
             {
                 this.TimeNum = 30;
-                this.getMsgNum.Enabled = false;
+                base.Invoke(new Action(() => this.getMsgNum.Enabled = false));
                 while (this.TimeNum >= 0)
                 {
                     if (this.InvokeRequired)

@@ -154,8 +154,9 @@ namespace CommonWindow
         {
             Rectangle r1 = new Rectangle(91, 572, 36, 36);//选择上一级图标位置
             Bitmap bmp1 = a1.Clone(r1, a1.PixelFormat);
+            Image old = returnIcon.Image;
             returnIcon.Image = bmp1;
-
+            old.Dispose();
         }
 
         /// <summary>
@@ -167,7 +168,9 @@ namespace CommonWindow
         {
             Rectangle r1 = new Rectangle(41, 572, 36,36);//选择上一级图标位置
             Bitmap bmp1 = a1.Clone(r1, a1.PixelFormat);
+            Image old = returnIcon.Image;
             returnIcon.Image = bmp1;
+            old.Dispose();
         }
 
         //解决最小化显示失真问题
@@ -288,20 +291,25 @@ namespace CommonWindow
         /// <param name="e"></param>
         void listView1_ItemActivate(object sender, EventArgs e)
         {
-            if (listView1.SelectedItems.Count > 0)
+            // As with the back button, a folder's listing must come back before another request.
+            if (loading.Visible)
+            {
+                description.Text = "请等待前一个请求返回！";
+            }
+            else if (listView1.SelectedItems.Count > 0)
             {
                 TreeNodeTag node = listView1.SelectedItems[0].Tag as TreeNodeTag;
-                m_currentFolderID = node.ID.Trim();
                 // For a file, this name becomes m_selectedFileName on success; for a folder, it
                 // becomes the crumb text.
                 m_currentFolderName = listView1.SelectedItems[0].Text;
-                m_enablePathDirection = true;
 
                 if (node.isFolder) //文件夹
                 {
                     // Folders with update set are not opened.
                     if (!node.update)
                     {
+                        m_currentFolderID = node.ID.Trim();
+                        m_enablePathDirection = true;
                         httpReqAndRes.m_currentPage = 1;
                         m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
                         m_HttpReqAndRes.m_filter = m_filter;
@@ -325,8 +333,7 @@ namespace CommonWindow
 
                     //记录选择文件夹名称
                     m_strSelectFolderName = getFolderPath();
-                    // For a file, m_currentFolderID was overwritten above with the selected file's
-                    // own ID, so that is the value stored here.
+                    // For a file, m_currentFolderID is still the folder being shown.
                     m_strSelectFolerID = m_currentFolderID;
                     m_HttpReqAndRes.httpReq(url, bodyDoc);
                 }
@@ -490,7 +497,7 @@ namespace CommonWindow
                 {
                     lbl.Text = m_currentFolderName;
                 }
-                ToolTip toolTip = new ToolTip();
+                ToolTip toolTip = new ToolTip(this.components);
                 toolTip.SetToolTip(lbl, m_currentFolderName);
                 //去掉超链接下划线
                 lbl.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;

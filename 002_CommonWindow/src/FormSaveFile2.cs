@@ -78,7 +78,7 @@ namespace CommonWindow
             m_filePath = filePath;
             m_folderPath = "无";
             Control.CheckForIllegalCrossThreadCalls = false;
-            m_bForShare = true;
+            m_bForShare = bForShare;
         }
 
         private void FormSaveFile2_Load(object sender, EventArgs e)
@@ -179,7 +179,9 @@ namespace CommonWindow
         {
             Rectangle hoverRect = new Rectangle(91, 572, 36, 36);
             Bitmap hoverImage = this.m_returnIconImage.Clone(hoverRect, this.m_returnIconImage.PixelFormat);
+            Image old = this.returnIcon.Image;
             this.returnIcon.Image = hoverImage;
+            old.Dispose();
         }
 
         /// <summary>
@@ -191,7 +193,9 @@ namespace CommonWindow
         {
             Rectangle normalRect = new Rectangle(41, 572, 36, 36);
             Bitmap normalImage = this.m_returnIconImage.Clone(normalRect, this.m_returnIconImage.PixelFormat);
+            Image old = this.returnIcon.Image;
             this.returnIcon.Image = normalImage;
+            old.Dispose();
         }
 
         public void InitCustomListView()
@@ -401,11 +405,11 @@ namespace CommonWindow
         {
             TreeNodeTag _tag = this.listView1.SelectedItems[0].Tag as TreeNodeTag;
 
-            m_currentFolderID = _tag.ID.Trim();
-            m_currentFolderName = this.listView1.SelectedItems[0].Text;
-            m_enablePathDirection = true;
             if (_tag.isFolder && !_tag.update)
             {
+                m_currentFolderID = _tag.ID.Trim();
+                m_currentFolderName = this.listView1.SelectedItems[0].Text;
+                m_enablePathDirection = true;
                 httpReqAndRes.m_currentPage = 1;
                 m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
                 m_HttpReqAndRes.m_isViewFolder = true;
@@ -566,7 +570,7 @@ namespace CommonWindow
                 {
                     appendLink.Text = m_currentFolderName;
                 }
-                ToolTip tool = new System.Windows.Forms.ToolTip();
+                ToolTip tool = new System.Windows.Forms.ToolTip(this.components);
                 tool.SetToolTip(appendLink, m_currentFolderName);
                 appendLink.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
                 appendLink.Tag = m_currentFolderID;

@@ -84,7 +84,7 @@ namespace CommonWindow
                 // file still sends 0-0.
                 if (fileInfo.Length > 0)
                 {
-                    request.AddRange(0, (int)(fileInfo.Length - 1));
+                    request.AddRange(0L, fileInfo.Length - 1);
                 }
                 else
                 {
@@ -92,6 +92,10 @@ namespace CommonWindow
                 }
 
                 request.Headers.Add("contentSize", fileInfo.Length.ToString());
+                // With the length known the body goes out as it is written, so the progress
+                // follows what is sent and the file is not held in memory.
+                request.ContentLength = fileInfo.Length;
+                request.AllowWriteStreamBuffering = false;
                 request.Headers.Add("UploadtaskID", m_fileUploadTaskId);
                 request.Method = "POST";
 
@@ -212,10 +216,12 @@ namespace CommonWindow
                         }
 
                         // Cancel is checked only after a whole chunk is written. Returning here
-                        // skips BeginGetResponse, so no result is shown.
+                        // skips BeginGetResponse, so no result is shown; the hidden copy goes.
                         if (m_cancel)
                         {
                             postStream.Close();
+                            fs.Close();
+                            File.Delete(m_filePath + ".cy.tmp");
                             return;
                         }
                     }
@@ -244,6 +250,7 @@ namespace CommonWindow
             {
                 try
                 {
+                    File.Delete(m_filePath + ".cy.tmp");
                     showFailedOrSucceedDes("保存失败", "failed");
                 }
                 catch (Exception ex1)
@@ -301,17 +308,19 @@ namespace CommonWindow
             try
             {
                 HttpWebRequest webrequest = (HttpWebRequest)asynchronousResult.AsyncState;
-                HttpWebResponse httpWebResponse = (HttpWebResponse)webrequest.EndGetResponse(asynchronousResult);
-                Stream streamResponse = httpWebResponse.GetResponseStream();
-                StreamReader streamRead = new StreamReader(streamResponse);//创建读取流
-                string responseXML = streamRead.ReadToEnd();
-                // The response is fully read and parsed before the streams are closed.
-                parseResponseCallback(responseXML);
+                using (HttpWebResponse httpWebResponse = (HttpWebResponse)webrequest.EndGetResponse(asynchronousResult))
+                {
+                    Stream streamResponse = httpWebResponse.GetResponseStream();
+                    StreamReader streamRead = new StreamReader(streamResponse);//创建读取流
+                    string responseXML = streamRead.ReadToEnd();
+                    // The response is fully read and parsed before the streams are closed.
+                    parseResponseCallback(responseXML);
 
 
-                streamResponse.Close();
-                streamRead.Close();
-                httpWebResponse.Close();
+                    streamResponse.Close();
+                    streamRead.Close();
+                    httpWebResponse.Close();
+                }
             }
             catch (Exception)
             {

@@ -500,7 +500,7 @@ namespace CommonWindow
                                     tn = new TreeNode(item.InnerText, 4, 4);
                                     tn.Tag = tag;
                                 }
-                                else if (xmlroot.Name == "parentCatalogId")
+                                else if (item.Name == "parentCatalogId")
                                 {
                                     if (tag.parentID == null)
                                     {
@@ -509,7 +509,7 @@ namespace CommonWindow
                                 }
                                 else if (item.Name == "contentSuffix")
                                 {
-                                    item.InnerText.ToLower();
+                                    item.InnerText = item.InnerText.ToLower();
                                     if (item.InnerText.Equals("doc") || item.InnerText.Equals("docx") || item.InnerText.Equals("dotx") || item.InnerText.Equals("docm") || item.InnerText.Equals("dotm"))
                                     {
                                         if (viewFlag != null && viewFlag.Equals("word2003"))
@@ -596,7 +596,7 @@ namespace CommonWindow
                                     tn = new TreeNode(item.InnerText, 0, 0);
                                     tn.Tag = tag;
                                 }
-                                else if (xmlroot.Name == "parentCatalogId")
+                                else if (item.Name == "parentCatalogId")
                                 {
                                     if (tag.parentID == null)
                                     {
@@ -701,7 +701,7 @@ namespace CommonWindow
                                 {
                                     catalogName = ele.InnerText;
                                 }
-                                else if (xmlroot.Name == "parentCatalogId")
+                                else if (ele.Name == "parentCatalogId")
                                 {
                                     if (tag.parentID == null)
                                     {
@@ -777,7 +777,7 @@ namespace CommonWindow
                                 {
                                     updateTime = ele.InnerText;
                                 }
-                                else if (xmlroot.Name == "parentCatalogId")
+                                else if (ele.Name == "parentCatalogId")
                                 {
                                     if (tag.parentID == null)
                                     {
@@ -928,10 +928,8 @@ namespace CommonWindow
 
         /// <summary>
         /// Formats a byte count. Examples: 999 gives "999B"; 1000 gives "0.98K"; 51200 gives
-        /// "50.00K"; 204800 gives "200K"; 2097152 gives "2.00M". From 100 MB up to 10000 MB the
-        /// result is in G, so 200 MB gives "0.20G". At 10000 MB and above, no branch matches and
-        /// the raw byte count from size.ToString() is returned. Decimal separators follow the
-        /// current culture.
+        /// "50.00K"; 204800 gives "200K"; 2097152 gives "2.00M". From 100 MB up the result is in
+        /// G, so 200 MB gives "0.20G". Decimal separators follow the current culture.
         /// </summary>
         public String getCapacity(double size)
         {
@@ -958,7 +956,7 @@ namespace CommonWindow
                     {
                         str = String.Format("{0:0.00}M", size);
                     }
-                    else if (size < 10000)
+                    else
                     {
                         str = String.Format("{0:0.00}G", size / 1024);
                     }
@@ -986,9 +984,8 @@ namespace CommonWindow
         }
 
         /// <summary>
-        /// The return value is true on every path, including when the request cannot be created.
-        /// The outcome reaches the caller only through m_callback (response text) or m_ctrlcallback
-        /// (error text).
+        /// The return value is false when the request cannot be created, else true. The outcome
+        /// reaches the caller only through m_callback (response text) or m_ctrlcallback (error text).
         /// </summary>
         public bool httpReq(String strURL, XmlDocument postDataStr)
         {
@@ -1013,7 +1010,7 @@ namespace CommonWindow
             catch (Exception e)
             {
                 m_error = "请检查网络是否正常";
-                return true;
+                return false;
             }
             return true;
         }
@@ -1027,11 +1024,13 @@ namespace CommonWindow
                 {
                     return;
                 }
-                Stream postStream = webRequest.EndGetRequestStream(asynchronousResult);
-                // The body is encoded in UTF-8, matching the charset in ContentType.
-                byte[] byteArray = Encoding.UTF8.GetBytes(m_postDataStr.InnerXml);
-                postStream.Write(byteArray, 0, byteArray.Length);
-                postStream.Close();
+                using (Stream postStream = webRequest.EndGetRequestStream(asynchronousResult))
+                {
+                    // The body is encoded in UTF-8, matching the charset in ContentType.
+                    byte[] byteArray = Encoding.UTF8.GetBytes(m_postDataStr.InnerXml);
+                    postStream.Write(byteArray, 0, byteArray.Length);
+                    postStream.Close();
+                }
                 IAsyncResult r = (IAsyncResult)webRequest.BeginGetResponse(new AsyncCallback(processHttpResponse), webRequest);
                 ThreadPool.RegisterWaitForSingleObject(r.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), webRequest, 4000, true);
             }
@@ -1047,7 +1046,8 @@ namespace CommonWindow
             try
             {
             HttpWebRequest httpWebRequest = (HttpWebRequest)asynchronousResult.AsyncState;
-            HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.EndGetResponse(asynchronousResult);
+            using (HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.EndGetResponse(asynchronousResult))
+            {
             Stream responseStream = httpResponse.GetResponseStream();
 
             //返回内容  
@@ -1060,6 +1060,7 @@ namespace CommonWindow
 
             myStreamReader.Close();
             responseStream.Close();
+            }
 
             }
             catch (Exception e)

@@ -287,9 +287,9 @@ namespace office2k3
                         object oMissing = System.Reflection.Missing.Value;
                         object FileName = session_uri[1];
                         wordObject.Application.Documents.Open(ref FileName, ref oMissing,
-                            ref ReadOnly, ref Revert, ref oMissing, ref oMissing,
-                            ref oMissing, ref oMissing, ref oMissing, ref oMissing,
-                            ref oMissing, ref AddToRecentFiles,
+                            ref ReadOnly, ref AddToRecentFiles, ref oMissing, ref oMissing,
+                            ref Revert, ref oMissing, ref oMissing, ref oMissing,
+                            ref oMissing, ref oMissing,
                             ref oMissing, ref oMissing, ref oMissing,
                             ref oMissing);
                     }
@@ -385,14 +385,15 @@ namespace office2k3
                 }
 				
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show("文档保存发生错误：\r\n" + ex.Message, "错误提示");
 			}
 		}
 
 		/// <summary>
 		/// Same flow as save, but the file is passed to shareFile; any exception, including one
-		/// with no active document, is swallowed with no message.
+		/// with no active document, is shown to the user.
 		/// </summary>
 		private void btnShare_Click(CommandBarButton Ctrl, ref bool CancelDefault)
 		{
@@ -440,8 +441,9 @@ namespace office2k3
                     }
                 }
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				MessageBox.Show("文档分享发生错误：\r\n" + ex.Message, "错误提示");
 			}
 		}
 

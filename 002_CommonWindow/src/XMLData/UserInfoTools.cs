@@ -1,5 +1,6 @@
 using System;
 using System.Net.Security;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
@@ -236,6 +237,29 @@ namespace CommonWindow.XMLData
                 Console.Write(e.Message);
             }
             return 1;
+        }
+
+        /// <summary>
+        /// The password kept in the user file is encrypted for the current Windows user (DPAPI).
+        /// </summary>
+        static public string protectPass(string pass)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(pass), null, DataProtectionScope.CurrentUser));
+        }
+
+        /// <summary>
+        /// The password that protectPass kept, or "" when there is none or it can't be read.
+        /// </summary>
+        static public string unprotectPass(string pass)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(pass), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return "";
+            }
         }
 
         public static UserInfo UserInfoObject(string xml)
