@@ -36,15 +36,14 @@ namespace OfficeCheck
                 }
                 else
                 {
-                    // Requests full access, so a non-administrator may get an exception here,
-                    // which is logged and read as not installed.
-                    key = Registry.LocalMachine.OpenSubKey(keyPath, RegistryKeyPermissionCheck.ReadSubTree, RegSAM.WOW64_64Key | RegSAM.AllAccess);
+                    key = Registry.LocalMachine.OpenSubKey(keyPath, RegistryKeyPermissionCheck.ReadSubTree, RegSAM.WOW64_64Key | RegSAM.Read);
                 }
 
                 if (key != null)
                 {
                     LogUtil.Log(LogLevel.DEBUG, "Check office by reg key, key: {0} ", keyPath);
                     bInstalled = true;
+                    key.Close();
                 }
                 else
                 {
@@ -58,6 +57,7 @@ namespace OfficeCheck
                         {
                             LogUtil.Log(LogLevel.DEBUG, "Check office by reg key Wow6432Node, key: {0} ", keyPath);
                             bInstalled = true;
+                            key.Close();
                         }
                     }
 
@@ -88,12 +88,13 @@ namespace OfficeCheck
             try
             {
                 string keyPath = string.Format("{0}\\{1}\\Outlook", msofficeRoot, sOfficeVer);
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath, RegistryKeyPermissionCheck.ReadSubTree, RegSAM.WOW64_64Key | RegSAM.AllAccess);
+                RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath, RegistryKeyPermissionCheck.ReadSubTree, RegSAM.WOW64_64Key | RegSAM.Read);
 
                 if (key != null)
                 {
                     LogUtil.Log(LogLevel.DEBUG, "Check office by reg key, key: {0} ", keyPath);
                     bInstalled = true;
+                    key.Close();
                 }
 
             } // try

@@ -218,6 +218,7 @@ namespace OfficeCheck
                             // The cast throws if Install is stored as a non-DWORD; the catch then
                             // discards any "1" found on earlier subkeys.
                             int nInstall = (int)key.GetValue("Install", 0);
+                            key.Close();
 
                             if (1 == nInstall)
                             {
@@ -378,6 +379,7 @@ namespace OfficeCheck
                 String sPath = @"Hardware\Description\System\CentralProcessor\0";
                 RegistryKey rk = Registry.LocalMachine.OpenSubKey(sPath);
                 String sVal = (String)rk.GetValue("Identifier", "");
+                rk.Close();
                 CompareInfo myComp = CultureInfo.InvariantCulture.CompareInfo;
                 if (sVal.Length > 0)
                 {
@@ -409,8 +411,8 @@ namespace OfficeCheck
         }
 
         /// <summary>
-        /// args[0] selects "uninstall", "precheck" or "install"; an empty args array throws before
-        /// anything is logged. For "install", args[1] is optional.
+        /// args[0] selects "uninstall", "precheck" or "install"; an empty args array does nothing but
+        /// log an error. For "install", args[1] is optional.
         /// </summary>
         static void Main(string[] args)
         {
@@ -421,7 +423,7 @@ namespace OfficeCheck
 
             // Uninstall returns before logging is initialised and removes both add-in sets
             // regardless of which Office is present.
-            if (args[0] == "uninstall")
+            if (args.Length > 0 && args[0] == "uninstall")
             {
                 LogUtil.Log(LogLevel.DEBUG, "Enter officecheck program, parameter: {0}, Windows64: {1}", args[0], bWindows64);
 
@@ -556,12 +558,14 @@ namespace OfficeCheck
                             RegistryKey rkSubKey = null;
                             rkSubKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DrasaLio\BelreLorAddons");
                             rkSubKey.SetValue("vsto", "0");
+                            rkSubKey.Close();
                         }
                         else
                         {
                             RegistryKey rkSubKey = null;
                             rkSubKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DrasaLio\BelreLorAddons");
                             rkSubKey.SetValue("vsto", "1");
+                            rkSubKey.Close();
                         }
                     }
 
