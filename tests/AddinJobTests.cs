@@ -302,6 +302,7 @@ namespace Tests
         {
             const string prefix = "SMS code for 13800138000: ";
             int codes = m_drive.ServerLines(prefix).Count;
+            int logins = m_drive.ServerLines("POST /sso/login ").Count;
             FormLogin form = new FormLogin();
 
             DialogResult result = RunSignIn(form,
@@ -325,6 +326,7 @@ namespace Tests
                 });
 
             Assert.Equal(DialogResult.OK, result);
+            Assert.Equal("POST /sso/login 0 (signed in 13800138000) over TLS", m_drive.ServerLines("POST /sso/login ", logins + 1)[logins]);
             UserInfo info = UserInfoTools.readFile();
             Assert.False(string.IsNullOrEmpty(info.info.token), "no token saved after the SMS sign-in");
             Assert.Equal("13800138000", info.info.user);

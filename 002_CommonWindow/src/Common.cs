@@ -14,7 +14,7 @@ namespace CommonWindow
     class CommonURLs
     {
         public static string m_url = "http://";
-        public static string m_urls = "http://"; 
+        public static string m_urls = "https://"; 
         
         public static string getDyncPassURL()
         {

@@ -1,6 +1,7 @@
 // Stand-in for the cloud-drive service that CommonWindow's dialogs talk to (SMS code, sign-in and
 // sign-out, folder listing, upload and download, share links, disk space, update description).
-// It listens on http://127.0.0.1:<port>/ and keeps the drive as real folders and files under
+// It listens on http://127.0.0.1:<port>/, and for the sign-in on https:// at the same port with the
+// certificate CloudDrive.pfx beside this program, and keeps the drive as real folders and files under
 // <driveDir>. Sign-in checks accounts.txt beside this program ("account password" lines); SMS codes
 // are printed on the console instead of being sent.
 // Usage: CloudDrive.exe <port> <driveDir> [updateFile]   (updateFile defaults to update.xml beside it)
@@ -9,8 +10,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
 using System.Security;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -35,6 +39,8 @@ namespace CloudDriveStandIn
         static string s_base;
         static string s_drive;
         static string s_updateFile;
+        static X509Certificate2 s_certificate;
+        static int s_tlsPort;
         // token -> account; account -> {code, issued ticks}; account + day -> codes sent
         static readonly Dictionary<string, string> s_tokens = new Dictionary<string, string>();
         static readonly Dictionary<string, string[]> s_codes = new Dictionary<string, string[]>();
@@ -57,9 +63,36 @@ namespace CloudDriveStandIn
             s_updateFile = args.Length > 2 ? Path.GetFullPath(args[2]) : Path.Combine(here, "update.xml");
             Directory.CreateDirectory(s_drive);
 
+            s_certificate = new X509Certificate2(Path.Combine(here, "CloudDrive.pfx"), "");
+
+            // The port takes plain http and TLS alike; Relay passes each connection on to the listener,
+            // plain ones to its first port and TLS ones, unwrapped, to its second.
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add(s_base + "/");
+            int plainPort = FreePort();
+            listener.Prefixes.Add("http://127.0.0.1:" + plainPort + "/");
             listener.Start();
+            s_tlsPort = FreePort();
+            listener.Prefixes.Add("http://127.0.0.1:" + s_tlsPort + "/");
+            TcpListener front = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
+            front.Start();
+            new Thread(delegate ()
+            {
+                while (true)
+                {
+                    Socket socket = front.AcceptSocket();
+                    ThreadPool.QueueUserWorkItem(delegate
+                    {
+                        try
+                        {
+                            Relay(socket, plainPort);
+                        }
+                        catch (Exception)
+                        {
+                            socket.Close();
+                        }
+                    });
+                }
+            }) { IsBackground = true }.Start();
             Console.WriteLine("cloud drive stand-in on " + s_base + ", drive " + s_drive);
             while (true)
             {
@@ -67,6 +100,34 @@ namespace CloudDriveStandIn
                 // Each request gets its own thread so a slow client holds up nobody else.
                 ThreadPool.QueueUserWorkItem(delegate { Serve(ctx); });
             }
+        }
+
+        static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        // A TLS connection starts with a handshake record (0x16).
+        static void Relay(Socket socket, int plainPort)
+        {
+            byte[] first = new byte[1];
+            socket.Receive(first, SocketFlags.Peek);
+            Stream outer = new NetworkStream(socket, true);
+            int port = plainPort;
+            if (first[0] == 0x16)
+            {
+                SslStream ssl = new SslStream(outer);
+                ssl.AuthenticateAsServer(s_certificate);
+                outer = ssl;
+                port = s_tlsPort;
+            }
+            Stream inner = new TcpClient("127.0.0.1", port).GetStream();
+            outer.CopyToAsync(inner).ContinueWith(t => inner.Close());
+            inner.CopyToAsync(outer).ContinueWith(t => outer.Close());
         }
 
         static void Serve(HttpListenerContext ctx)
@@ -99,7 +160,7 @@ namespace CloudDriveStandIn
             catch (Exception)
             {
             }
-            Console.WriteLine(ctx.Request.HttpMethod + " " + ctx.Request.Url.AbsolutePath + " " + reply.Code);
+            Console.WriteLine(ctx.Request.HttpMethod + " " + ctx.Request.Url.AbsolutePath + " " + reply.Code + (ctx.Request.LocalEndPoint.Port == s_tlsPort ? " over TLS" : ""));
         }
 
         static Reply Dispatch(HttpListenerRequest req, byte[] body)
