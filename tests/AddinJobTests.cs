@@ -485,7 +485,7 @@ namespace Tests
                 });
 
             Assert.Equal(DialogResult.OK, result);
-            Assert.Equal("POST /sso/login 0 (signed in 13800138000) over TLS", m_drive.ServerLines("POST /sso/login ", logins + 1)[logins]);
+            Assert.Equal("POST /sso/login 0 (signed in 13800138000) over TLS", m_drive.ServerLines("POST /sso/login ", logins + 2)[logins + 1]);
             UserInfo info = UserInfoTools.readFile();
             Assert.False(string.IsNullOrEmpty(info.info.token), "no token saved after the SMS sign-in");
             Assert.Equal("13800138000", info.info.user);
