@@ -53,7 +53,7 @@ namespace MIVENOR.IO
             }
         }
 
-        private static string  GetReadible (byte[] data, int index, int len)
+        private static string  GetReadable (byte[] data, int index, int len)
         {
             // print data
             string output = "";
@@ -93,7 +93,7 @@ namespace MIVENOR.IO
                 {
                     len = test.Length - i;
                 }
-                string data = GetReadible(test, i, len);
+                string data = GetReadable(test, i, len);
                 if (log)
                 {
                     System.IO.File.AppendAllText(@"C:\temp\data.txt", data);
@@ -117,7 +117,7 @@ namespace MIVENOR.IO
                 {
                     len = nLen - i;
                 }
-                string data = GetReadible(test, i, len);
+                string data = GetReadable(test, i, len);
                 if (log)
                 {
                     System.IO.File.AppendAllText(@"C:\temp\data.txt", data);
@@ -143,7 +143,7 @@ namespace MIVENOR.IO
                 {
                     len = nLen - i;
                 }
-                string data = GetReadible(test, i, len);
+                string data = GetReadable(test, i, len);
                 allText += data;
                 // Each segment gets an extra blank line.
                 allText += "\n";
