@@ -13,9 +13,9 @@ namespace OfficeCheck
 { 
     class InstallOfficeAddonsByRegistry
     {
-        private static string extensibilityProgID1 = "cyNetOfficeTools_Word.cyWordAddin";
-        private static string extensibilityProgID2 = "cyNetOfficeTools_ppt.opptAddin";
-        private static string extensibilityProgID3 = "cyNetOfficeTools_Excel.cyAddin";
+        private static string extensibilityProgID_Word = "cyNetOfficeTools_Word.cyWordAddin";
+        private static string extensibilityProgID_Ppt = "cyNetOfficeTools_ppt.opptAddin";
+        private static string extensibilityProgID_Excel = "cyNetOfficeTools_Excel.cyAddin";
 
         private static string extensibilityProgID_Vsto = "cyNetOfficeTools_Vsto.WordAddIn";
         private static string extensibilityProgID_VstoP = "cyNetOfficeTools_Vsto.PowerPointAddIn";
@@ -35,21 +35,21 @@ namespace OfficeCheck
 
 
                 {
-                    using (var key = Registry.ClassesRoot.CreateSubKey(extensibilityProgID1 + @"\CLSID"))
+                    using (var key = Registry.ClassesRoot.CreateSubKey(extensibilityProgID_Word + @"\CLSID"))
                     {
                         key.SetValue("", @"{19c141ac-ceee-4340-a591-85950f01ce46}");
                     }
                 }
 
                 {
-                    using (var key = Registry.ClassesRoot.CreateSubKey(extensibilityProgID2 + @"\CLSID"))
+                    using (var key = Registry.ClassesRoot.CreateSubKey(extensibilityProgID_Ppt + @"\CLSID"))
                     {
                         key.SetValue("", @"{9070b5a7-9860-4708-8ea1-1f58af56d556}");
                     }
                 }
 
                 {
-                    using (var key = Registry.ClassesRoot.CreateSubKey(extensibilityProgID3 + @"\CLSID"))
+                    using (var key = Registry.ClassesRoot.CreateSubKey(extensibilityProgID_Excel + @"\CLSID"))
                     {
                         key.SetValue("", @"{11c9fc6e-f893-41c9-a4a0-13c95d7caef0}");
                     }
@@ -58,7 +58,7 @@ namespace OfficeCheck
                 {
                     // The word "Already exist" is logged after deletion; the keys are removed, not
                     // kept. No Word entry is removed here.
-                    string valuePath = @"Software\Microsoft\Office\Powerpoint\Addins\" + extensibilityProgID2;
+                    string valuePath = @"Software\Microsoft\Office\Powerpoint\Addins\" + extensibilityProgID_Ppt;
                     using (var key = Registry.LocalMachine.OpenSubKey(valuePath))
                     {
                         if (null != key)
@@ -69,7 +69,7 @@ namespace OfficeCheck
                         }
                     }
 
-                    valuePath = @"Software\Microsoft\Office\Excel\Addins\" + extensibilityProgID3;
+                    valuePath = @"Software\Microsoft\Office\Excel\Addins\" + extensibilityProgID_Excel;
                     using (var key = Registry.LocalMachine.OpenSubKey(valuePath))
                     {
                         if (null != key)
@@ -106,7 +106,7 @@ namespace OfficeCheck
             try
             {
                 {
-                    string valuePath = @"Software\Microsoft\Office\Powerpoint\Addins\" + extensibilityProgID2;
+                    string valuePath = @"Software\Microsoft\Office\Powerpoint\Addins\" + extensibilityProgID_Ppt;
                     using (var key = Registry.LocalMachine.OpenSubKey(valuePath))
                     {
                         if (null != key)
@@ -117,7 +117,7 @@ namespace OfficeCheck
                         }
                     }
 
-                    valuePath = @"Software\Microsoft\Office\Excel\Addins\" + extensibilityProgID3;
+                    valuePath = @"Software\Microsoft\Office\Excel\Addins\" + extensibilityProgID_Excel;
                     using (var key = Registry.LocalMachine.OpenSubKey(valuePath))
                     {
                         if (null != key)

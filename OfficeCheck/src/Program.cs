@@ -257,7 +257,7 @@ namespace OfficeCheck
         /// Starts a hidden Word instance through COM just to read its version, then quits it. An
         /// empty string means Word could not be started.
         /// </summary>
-        static private String GetWordVersion___1()
+        static private String GetWordVersion()
         {
             String sVer = "";
             try
@@ -357,7 +357,6 @@ namespace OfficeCheck
             System.IO.Directory.SetCurrentDirectory(sFullPath);
             try
             {
-                ProcessStartInfo startInfo = new ProcessStartInfo(fileName);
                 Process pinfo = Process.Start(fileName, parameter);
                 pinfo.WaitForExit();
             }
