@@ -119,41 +119,30 @@ namespace office2k3
 			
 			this.addInInstance = addInInst;
 			// The update check runs on every load and receives false as its only argument.
-			CommonWindow.CommonTools.checkUpdate(Boolean.Parse("false"));
+			CommonWindow.CommonTools.checkUpdate(false);
 		}
 
 		/// <summary>
-		/// The parameter shadows the host-type field and is a 1-based image index: 1 save, 2 open,
-		/// 3 share, 4 setting. For example, getImage(3) returns the share icon from list.Images[2].
+		/// image is a 1-based image index: 1 save, 2 open, 3 share, 4 setting. For example,
+		/// getImage(3) returns the share icon from list.Images[2].
 		/// </summary>
-		private IPictureDisp getImage(int type)
+		private IPictureDisp getImage(int image)
 		{
 			IPictureDisp picdisp = null;
 			try
 			{
-				
-				System.Drawing.Icon icon1 = null;
-				System.Drawing.Icon icon2 = null;
-				System.Drawing.Icon icon3 = null;
-				System.Drawing.Icon icon4 = null;
-
-				icon1 = Resources.save;
-				icon2 = Resources.open;
-				icon3 = Resources.share;
-				icon4 = Resources.setting;
-
 				// The add order fixes the index mapping used by getImage, so reordering these
 				// calls changes which icon each index returns.
 				ImageList list = new ImageList();
 
-				list.Images.Add(icon1);
-				list.Images.Add(icon2);
-				list.Images.Add(icon3);
-				list.Images.Add(icon4);
+				list.Images.Add(Resources.save);
+				list.Images.Add(Resources.open);
+				list.Images.Add(Resources.share);
+				list.Images.Add(Resources.setting);
 
 				// An index outside 1 to 4 throws here; the message box shows the error and the
 				// method returns null.
-				picdisp = ConvertImage.Convert(list.Images[type - 1]);
+				picdisp = ConvertImage.Convert(list.Images[image - 1]);
 			}
 			catch (Exception e)
 			{
@@ -253,10 +242,9 @@ namespace office2k3
 			
 			try
 			{
-				CommandBar CommBar = null;
 				// The name must match the bar name AddBar creates; the indexer throws when no bar
 				// has that name, and the empty catch then ends DeleteBar without error.
-				CommBar = CommandBars["和彩云"];
+				CommandBar CommBar = CommandBars["和彩云"];
 				CommBar.Delete();
 
 			}
@@ -301,7 +289,6 @@ namespace office2k3
                     m_Session = session_uri[0];
                     if (session_uri[1] != null)
                     {
-                        object Missing = System.Reflection.Missing.Value;
                         string FileName = session_uri[1];
                         // PowerPoint arguments are ReadOnly false, Untitled false and WithWindow
                         // true, so the presentation opens editable in a visible window.
