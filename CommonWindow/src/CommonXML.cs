@@ -23,8 +23,6 @@ namespace CommonWindow
         public static String serializeDyncPasswdRequestXML(String account, String random, String mode, String reqType, String msisdn)
         {
 
-            String url = CommonURLs.getDyncPassURL();
-
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.CreateXmlDeclaration("1.0", "utf-8", "yes");
             XmlNode rootNode;

@@ -255,7 +255,7 @@ namespace CommonWindow
             this.getMsgNum.TabIndex = 2;
             this.getMsgNum.Text = "免费获取短信密码";
             this.getMsgNum.UseVisualStyleBackColor = false;
-            this.getMsgNum.Click += new EventHandler(this.button2_Click);
+            this.getMsgNum.Click += new EventHandler(this.getMsgNum_Click);
             // 
             // flowLayoutPanel4
             // 
@@ -458,7 +458,7 @@ namespace CommonWindow
             this.button2.TabIndex = 8;
             this.button2.Text = "帐号登录";
             this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new EventHandler(this.button2_Click_1);
+            this.button2.Click += new EventHandler(this.button2_Click);
             // 
             // loading
             // 
@@ -654,25 +654,25 @@ namespace CommonWindow
         private void gotFocusByText(object sender, EventArgs e)
         {
             TextBox textBox = sender as TextBox;
-            string str = "";
+            string tip = "";
             if (textBox.Equals(this.fxAccount))
             {
-                str = this.m_feixinAccountTip;
+                tip = this.m_feixinAccountTip;
             }
             else if (textBox.Equals(this.fxPass))
             {
-                str = this.m_feixinPassTip;
+                tip = this.m_feixinPassTip;
             }
             else if (textBox.Equals(this.tbPhoneNum))
             {
-                str = this.m_phoneAccountTip;
+                tip = this.m_phoneAccountTip;
             }
             else if (textBox.Equals(this.txPhoneMessage))
             {
-                str = this.m_phonePassTip;
+                tip = this.m_phonePassTip;
             }
 
-            if (textBox.Text.Equals(str))
+            if (textBox.Text.Equals(tip))
             {
                 textBox.Text = "";
                 textBox.ForeColor = Color.FromName("Black");
@@ -681,7 +681,7 @@ namespace CommonWindow
             {
                 return;
             }
-            if (textBox.Text.Equals(str))
+            if (textBox.Text.Equals(tip))
             {
                 textBox.PasswordChar = '\0';
             }
@@ -695,29 +695,29 @@ namespace CommonWindow
         private void lostFocusByText(object sender, EventArgs e)
         {
             TextBox textBox = sender as TextBox;
-            string str = "";
+            string tip = "";
             if (textBox.Equals(this.fxAccount))
             {
-                str = this.m_feixinAccountTip;
+                tip = this.m_feixinAccountTip;
             }
             else if (textBox.Equals(this.fxPass))
             {
-                str = this.m_feixinPassTip;
+                tip = this.m_feixinPassTip;
             }
             else if (textBox.Equals(this.tbPhoneNum))
             {
-                str = this.m_phoneAccountTip;
+                tip = this.m_phoneAccountTip;
             }
             else if (textBox.Equals(this.txPhoneMessage))
             {
-                str = this.m_phonePassTip;
+                tip = this.m_phonePassTip;
             }
             if (textBox.Text.Length == 0)
             {
-                textBox.Text = str;
+                textBox.Text = tip;
             }
 
-            if (textBox.Text.Equals(str))
+            if (textBox.Text.Equals(tip))
             {
                 textBox.ForeColor = Color.FromName("Gray");
             }
@@ -729,7 +729,7 @@ namespace CommonWindow
             {
                 return;
             }
-            if (textBox.Text.Equals(str))
+            if (textBox.Text.Equals(tip))
             {
                 textBox.PasswordChar = '\0';
             }
@@ -887,12 +887,6 @@ namespace CommonWindow
             {
                 UserInfoTools.writeFile(this.tbPhoneNum.Text, "", "", "", "", "");
             }
-            bool flag = false;
-            if (flag)
-            {
-                this.m_session = "";
-                return;
-            }
             this.m_session = null;
         }
 
@@ -906,13 +900,13 @@ namespace CommonWindow
                 XmlNodeList elementsByTagName = documentElement.GetElementsByTagName("credential");
                 if (0 < elementsByTagName.Count)
                 {
-                    XmlElement elementsByTagName1 = (XmlElement)elementsByTagName.Item(0);
-                    string attribute = elementsByTagName1.GetAttribute("c");
-                    string str = CommonURLs.getloginURL();
-                    m_fetionToken = attribute;
-                    string str1 = CommonXML.serializeLoginRequestXML(m_GetMsgAccount, "05.01", CommonEncode.getClientType(), "2", attribute, CommonEncode.getCPID(), "", "");
+                    XmlElement credential = (XmlElement)elementsByTagName.Item(0);
+                    string fetionToken = credential.GetAttribute("c");
+                    string url = CommonURLs.getloginURL();
+                    m_fetionToken = fetionToken;
+                    string requestXML = CommonXML.serializeLoginRequestXML(m_GetMsgAccount, "05.01", CommonEncode.getClientType(), "2", fetionToken, CommonEncode.getCPID(), "", "");
                     CommonHTTP c = new CommonHTTP(new Action<string>(this.callback_loginResponse), new Action<string>(this.callback_reqHttpError));
-                    c.sendHTTPRequest(str, str1, false);
+                    c.sendHTTPRequest(url, requestXML, false);
                 }
             }
             catch (Exception)
@@ -936,7 +930,7 @@ namespace CommonWindow
             this.m_phoneMessage = this.txPhoneMessage.Text;
             this.m_fetionToken = null;
             this.m_UnifyLoginSecInfo = null;
-            string str = CommonURLs.getloginURL();
+            string url = CommonURLs.getloginURL();
             if (!CommonTools.isNumberic(this.m_GetMsgAccount) || this.m_GetMsgAccount.Length != 11)
             {
                 this.description.Text = "请输入正确的手机帐号";
@@ -949,15 +943,15 @@ namespace CommonWindow
             }
 
             this.m_phoneMessage = this.txPhoneMessage.Text;
-            string str1 = CommonXML.serializeLoginRequestXML(this.m_GetMsgAccount, "05.01", CommonEncode.getClientType(), "5", this.m_phoneMessage, CommonEncode.getCPID(), "", "");
+            string requestXML = CommonXML.serializeLoginRequestXML(this.m_GetMsgAccount, "05.01", CommonEncode.getClientType(), "5", this.m_phoneMessage, CommonEncode.getCPID(), "", "");
             CommonHTTP c = new CommonHTTP(new Action<string>(this.callback_loginResponse), new Action<string>(this.callback_reqHttpError));
             this.loading.Visible = true;
-            c.sendHTTPRequest(str, str1, false);
+            c.sendHTTPRequest(url, requestXML, false);
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void getMsgNum_Click(object sender, EventArgs e)
         {
-            string str = CommonURLs.getDyncPassURL();
+            string url = CommonURLs.getDyncPassURL();
             this.m_GetMsgAccount = null;
             this.m_GetMsgAccount = string.Concat(this.m_GetMsgAccount, this.tbPhoneNum.Text.Trim());
             this.m_GetMsgAccount = this.m_GetMsgAccount.Trim();
@@ -980,20 +974,19 @@ namespace CommonWindow
             this.m_GetMsgReqType = "3";
             Random random = new Random();
             random.Next(0, 100);
-            int num = 100;
-            double num1 = random.NextDouble() * (double)num;
-            string str1 = CommonXML.serializeDyncPasswdRequestXML(this.m_GetMsgAccount, num1.ToString(), this.m_GetMsgMode, this.m_GetMsgReqType, "");
+            double randomNumber = random.NextDouble() * 100;
+            string requestXML = CommonXML.serializeDyncPasswdRequestXML(this.m_GetMsgAccount, randomNumber.ToString(), this.m_GetMsgMode, this.m_GetMsgReqType, "");
             CommonHTTP c = new CommonHTTP(new Action<string>(this.callback_getShortMsgPassResponse), new Action<string>(this.callback_reqHttpError));
             this.loading.Visible = true;
-            c.sendHTTPRequest(str, str1, false);
+            c.sendHTTPRequest(url, requestXML, false);
         }
 
-        private void textBox1_TextChanged(object sender, EventArgs e)
+        private void tbPhoneNum_TextChanged(object sender, EventArgs e)
         {
             this.m_phoneNum = this.tbPhoneNum.Text;
         }
 
-        private void textBox2_TextChanged(object sender, EventArgs e)
+        private void txPhoneMessage_TextChanged(object sender, EventArgs e)
         {
             this.m_phoneMessage = this.txPhoneMessage.Text;
         }
@@ -1031,55 +1024,55 @@ namespace CommonWindow
 
         public bool XmlReaderLogin(string retString)
         {
-            string m_words;
+            string responseKey;
             try
             {
-                m_words = "";
+                responseKey = "";
                 if (m_fetionToken != null)
                 {
-                    m_words = Encryption.GetMD5(m_fetionToken);
+                    responseKey = Encryption.GetMD5(m_fetionToken);
                 }
                 else if (m_UnifyLoginSecInfo == null)
                 {
-                    m_words = Encryption.GetMD5(m_phoneMessage);
+                    responseKey = Encryption.GetMD5(m_phoneMessage);
                 }
                 else
                 {
-                    m_words = m_UnifyLoginSecInfo;
+                    responseKey = m_UnifyLoginSecInfo;
                 }
 
-                m_words = m_words.ToUpper();
-                string _key = "YOUR_RESPONSE_KEY_SALT";
-                m_words += _key;
-                m_words = Encryption.GetMD5(m_words);
-                m_words = m_words.ToUpper();
-                if (m_words.Length >= 16)
+                responseKey = responseKey.ToUpper();
+                string keySalt = "YOUR_RESPONSE_KEY_SALT";
+                responseKey += keySalt;
+                responseKey = Encryption.GetMD5(responseKey);
+                responseKey = responseKey.ToUpper();
+                if (responseKey.Length >= 16)
                 {
-                    m_words = m_words.Substring(0, 16);
+                    responseKey = responseKey.Substring(0, 16);
                 }
 
                 if (-1 != retString.IndexOf("root"))
                 {
-                    XmlDocument xmlDocument1 = new XmlDocument();
-                    xmlDocument1.LoadXml(retString);
-                    XmlNodeList childNodes1 = xmlDocument1.SelectSingleNode("root").ChildNodes;
-                    foreach (XmlNode childNode in childNodes1)
+                    XmlDocument xmlDocument = new XmlDocument();
+                    xmlDocument.LoadXml(retString);
+                    XmlNodeList childNodes = xmlDocument.SelectSingleNode("root").ChildNodes;
+                    foreach (XmlNode childNode in childNodes)
                     {
-                        XmlElement name = (XmlElement)childNode;
-                        if (name.Name == "return" && name.InnerText != "0")
+                        XmlElement xmlElement = (XmlElement)childNode;
+                        if (xmlElement.Name == "return" && xmlElement.InnerText != "0")
                         {
 
-                            if (name.InnerText.Equals("200059504"))
+                            if (xmlElement.InnerText.Equals("200059504"))
                             {
                                 this.m_error = "暂时冻结该用户账户2小时！";
 
                             }
-                            else if (name.InnerText.Equals("200059505"))
+                            else if (xmlElement.InnerText.Equals("200059505"))
                             {
                                 this.m_error = "暂时冻结该用户账户2小时！";
 
                             }
-                            else if (name.InnerText.Equals("200050401"))
+                            else if (xmlElement.InnerText.Equals("200050401"))
                             {
                                 this.m_error = "用户名或密码不正确！";
 
@@ -1096,10 +1089,10 @@ namespace CommonWindow
                 }
                 else
                 {
-                    string str = Rijndael.Decrypt(retString, m_words);
+                    string plainXML = Rijndael.Decrypt(retString, responseKey);
                     bool userPassID = false;
                     XmlDocument xmlDocument = new XmlDocument();
-                    xmlDocument.LoadXml(str);
+                    xmlDocument.LoadXml(plainXML);
                     XmlNodeList childNodes = xmlDocument.SelectSingleNode("root").ChildNodes;
                     foreach (XmlNode childNode in childNodes)
                     {
@@ -1219,11 +1212,10 @@ namespace CommonWindow
         public string XmlReader(string retString)
         {
             XmlDocument xmlDocument = new XmlDocument();
-            string outerXml = "";
             xmlDocument.LoadXml(retString);
             XmlElement documentElement = xmlDocument.DocumentElement;
-            outerXml = documentElement.InnerText;
-            byte[] bytes = Encoding.GetEncoding("utf-8").GetBytes(outerXml);
+            string innerText = documentElement.InnerText;
+            byte[] bytes = Encoding.GetEncoding("utf-8").GetBytes(innerText);
             MemoryStream memoryStream = new MemoryStream(bytes);
             XmlTextReader xmlTextReader = new XmlTextReader(memoryStream);
             while (xmlTextReader.Read())
@@ -1232,15 +1224,15 @@ namespace CommonWindow
                 {
                     while (xmlTextReader.MoveToNextAttribute())
                     {
-                        string empty = xmlTextReader.Name;
-                        if (empty != null)
+                        string attributeName = xmlTextReader.Name;
+                        if (attributeName != null)
                         {
-                            if (empty == "ID")
+                            if (attributeName == "ID")
                             {
                                 string id = xmlTextReader.Value;
                                 continue;
                             }
-                            else if (empty == "URL")
+                            else if (attributeName == "URL")
                             {
                                 string url = xmlTextReader.Value;
                                 continue;
@@ -1283,7 +1275,7 @@ namespace CommonWindow
 
         private void fxLogin_Click(object sender, EventArgs e)
         {
-            string str = CommonURLs.getloginURL();
+            string url = CommonURLs.getloginURL();
             m_loginTabPage = "tabPage1";
             this.m_GetMsgAccount = this.fxAccount.Text.Trim();
             this.m_phoneMessage = this.fxPass.Text.Trim();
@@ -1298,13 +1290,13 @@ namespace CommonWindow
                 return;
             }
 
-            string m_Key = "fetion.com.cn:" + m_phoneMessage;
-            m_Key = FetionHTTP.CalculateSHA1(m_Key);
-            m_UnifyLoginSecInfo = m_Key;
-            string str1 = CommonXML.serializeUnifyLoginRequestXML(this.m_GetMsgAccount, m_Key, "05.01", CommonEncode.getClientType(), "9", "", CommonEncode.getCPID(), "", "");
+            string secInfo = "fetion.com.cn:" + m_phoneMessage;
+            secInfo = FetionHTTP.CalculateSHA1(secInfo);
+            m_UnifyLoginSecInfo = secInfo;
+            string requestXML = CommonXML.serializeUnifyLoginRequestXML(this.m_GetMsgAccount, secInfo, "05.01", CommonEncode.getClientType(), "9", "", CommonEncode.getCPID(), "", "");
             CommonHTTP c = new CommonHTTP(new Action<string>(this.callback_loginResponse), new Action<string>(this.callback_reqHttpError));
             this.loading.Visible = true;
-            c.sendHTTPRequest(str, str1, false);
+            c.sendHTTPRequest(url, requestXML, false);
         }
 
         private void setCounterText()
@@ -1381,7 +1373,7 @@ namespace CommonWindow
             this.button2.ForeColor = Color.FromName("dimgray");
         }
 
-        private void button2_Click_1(object sender, EventArgs e)
+        private void button2_Click(object sender, EventArgs e)
         {
             this.tabControl1.SelectedIndex = 0;
         }

@@ -39,7 +39,7 @@ namespace CommonWindow
         /// <summary>
         /// 返回文件目录图标
         /// </summary>
-        Bitmap a1;
+        Bitmap m_returnIconImage;
 
         public FormOpenFile2(string filter)
         {
@@ -92,12 +92,12 @@ namespace CommonWindow
             returnIcon.Click += new EventHandler(folderPathReturn_Click);
             returnLabel.Click += new EventHandler(folderPathReturn_Click);
             //裁剪上一级目录图标
-            a1 = (Bitmap)returnIcon.Image;
-            // a1 keeps the whole sheet so the hover and leave handlers can cut other 36x36 regions
-            // from it; Bitmap.Clone throws if the rectangle falls outside the image.
-            Rectangle r1 = new Rectangle(41, 572, 36,36);//选择上一级图标位置
-            Bitmap bmp1 = a1.Clone(r1, a1.PixelFormat);
-            returnIcon.Image = bmp1;
+            m_returnIconImage = (Bitmap)returnIcon.Image;
+            // m_returnIconImage keeps the whole sheet so the hover and leave handlers can cut other
+            // 36x36 regions from it; Bitmap.Clone throws if the rectangle falls outside the image.
+            Rectangle returnRect = new Rectangle(41, 572, 36,36);//选择上一级图标位置
+            Bitmap returnImage = m_returnIconImage.Clone(returnRect, m_returnIconImage.PixelFormat);
+            returnIcon.Image = returnImage;
 
             returnIcon.MouseHover += new EventHandler(returnIcon_MouseHover);
             returnIcon.MouseLeave += new EventHandler(returnIcon_MouseLeave);
@@ -107,39 +107,39 @@ namespace CommonWindow
             //x：左上角点的横坐标
             //y：左上角点的纵坐标
 
-            Bitmap image = (Bitmap)pictureBox1.Image;
-            Rectangle r2 = new Rectangle(112, 522, 36, 36);//选择文件夹图标位置
-            Bitmap bmp2 = image.Clone(r2, image.PixelFormat);
-            pictureBox1.Image = bmp2;
+            Bitmap iconSheet = (Bitmap)pictureBox1.Image;
+            Rectangle pictureRect = new Rectangle(112, 522, 36, 36);//选择文件夹图标位置
+            Bitmap pictureImage = iconSheet.Clone(pictureRect, iconSheet.PixelFormat);
+            pictureBox1.Image = pictureImage;
 
             folderImages.Images.Clear();
             folderImages.ImageSize = new Size(20, 20);
 
             //获取不同类型文件夹图标
-            int[] rowsFolders = {4, 5, 6, 7, 8, 9, 10};//存储行数，来自类型为文件夹类别
-            int[] rowsFile = {11,12,14,15,17,21,40,42,43,48,49,52,53,55,13,16,21,22,23,27,29,30,31,34 };//存储行数，文件类别
-            int i;
+            int[] folderIconRows = {4, 5, 6, 7, 8, 9, 10};//存储行数，来自类型为文件夹类别
+            int[] fileIconRows = {11,12,14,15,17,21,40,42,43,48,49,52,53,55,13,16,21,22,23,27,29,30,31,34 };//存储行数，文件类别
+            int index;
             // Images are appended in array order, so folder crops take indexes 0 to 6 and file
             // crops 7 to 30. For the first folder row, y = 69 + 4*114 - 2 = 523, with a shorter
             // height of 37.
-            for (i = 0; i < rowsFolders.Length; i++)
+            for (index = 0; index < folderIconRows.Length; index++)
             {
                 //获取列表中不同文件夹类型的图片内容
-                Rectangle rect = new Rectangle(113, 69 + rowsFolders[i] * 114 - 2, 46, 42);
-                if(i==0)
+                Rectangle folderIconRect = new Rectangle(113, 69 + folderIconRows[index] * 114 - 2, 46, 42);
+                if(index==0)
                 {
-                    rect = new Rectangle(113, 69 + rowsFolders[i] * 114 - 2, 46, 37);
+                    folderIconRect = new Rectangle(113, 69 + folderIconRows[index] * 114 - 2, 46, 37);
                 }
                 
-                System.Drawing.Bitmap b = image.Clone(rect, image.PixelFormat);
-                folderImages.Images.Add(b);
+                System.Drawing.Bitmap folderIcon = iconSheet.Clone(folderIconRect, iconSheet.PixelFormat);
+                folderImages.Images.Add(folderIcon);
             }
-            for (i = 0; i < rowsFile.Length; i++)
+            for (index = 0; index < fileIconRows.Length; index++)
             {
                 // File crops use a 59 offset: row 11 gives y = 59 + 11*114 - 2 = 1311.
-                Rectangle rect = new Rectangle(113, 59 + rowsFile[i] * 114 - 2, 46, 42);
-                System.Drawing.Bitmap b = image.Clone(rect, image.PixelFormat);
-                folderImages.Images.Add(b);
+                Rectangle fileIconRect = new Rectangle(113, 59 + fileIconRows[index] * 114 - 2, 46, 42);
+                System.Drawing.Bitmap fileIcon = iconSheet.Clone(fileIconRect, iconSheet.PixelFormat);
+                folderImages.Images.Add(fileIcon);
             }
 
             InitializeFolderList();
@@ -152,10 +152,10 @@ namespace CommonWindow
         /// <param name="e"></param>
         private void returnIcon_MouseHover(object sender, EventArgs e)
         {
-            Rectangle r1 = new Rectangle(91, 572, 36, 36);//选择上一级图标位置
-            Bitmap bmp1 = a1.Clone(r1, a1.PixelFormat);
+            Rectangle hoverRect = new Rectangle(91, 572, 36, 36);//选择上一级图标位置
+            Bitmap hoverImage = m_returnIconImage.Clone(hoverRect, m_returnIconImage.PixelFormat);
             Image old = returnIcon.Image;
-            returnIcon.Image = bmp1;
+            returnIcon.Image = hoverImage;
             old.Dispose();
         }
 
@@ -166,10 +166,10 @@ namespace CommonWindow
         /// <param name="e"></param>
         private void returnIcon_MouseLeave(object sender, EventArgs e)
         {
-            Rectangle r1 = new Rectangle(41, 572, 36,36);//选择上一级图标位置
-            Bitmap bmp1 = a1.Clone(r1, a1.PixelFormat);
+            Rectangle normalRect = new Rectangle(41, 572, 36,36);//选择上一级图标位置
+            Bitmap normalImage = m_returnIconImage.Clone(normalRect, m_returnIconImage.PixelFormat);
             Image old = returnIcon.Image;
-            returnIcon.Image = bmp1;
+            returnIcon.Image = normalImage;
             old.Dispose();
         }
 
@@ -243,7 +243,7 @@ namespace CommonWindow
             m_HttpReqAndRes.m_filter = m_filter;
             m_HttpReqAndRes.m_isViewFolder = false;
             // This root ID must stay identical to the one used by the back button.
-            m_currentFolderID = "00019700101000000001";//和彩云根目录
+            m_currentFolderID = FormSaveFile2.ROOT;//和彩云根目录
             XmlDocument bodyDoc = m_HttpReqAndRes.getTreetoXml(m_currentFolderID);
 
             string url = CommonURLs.getcataAndCont();
@@ -413,7 +413,7 @@ namespace CommonWindow
                     m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
                     m_HttpReqAndRes.m_filter = m_filter;
 
-                    m_currentFolderID = "00019700101000000001"; //和彩云根目录
+                    m_currentFolderID = FormSaveFile2.ROOT; //和彩云根目录
                     XmlDocument bodyDoc = m_HttpReqAndRes.getTreetoXml(m_currentFolderID);
 
                     string url = CommonURLs.getcataAndCont();

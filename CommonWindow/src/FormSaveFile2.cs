@@ -287,7 +287,7 @@ namespace CommonWindow
                     this.m_enablePathDirection = false;
                     m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
                     m_HttpReqAndRes.m_isViewFolder = true;
-                    XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(this.m_currentFolderID, "1");
+                    XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(this.m_currentFolderID, FOLDER);
                     string url = CommonURLs.getcataAndCont();
                     description.Text = "";
                     loading.Visible = true;
@@ -348,7 +348,7 @@ namespace CommonWindow
             httpReqAndRes.m_currentPage = 1;
             m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
             m_HttpReqAndRes.m_isViewFolder = true;
-            XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(this.m_currentFolderID, "1");
+            XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(this.m_currentFolderID, FOLDER);
             string url = CommonURLs.getcataAndCont();
             description.Text = "";
             this.loading.Visible = true;
@@ -388,7 +388,7 @@ namespace CommonWindow
                 m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
                 m_HttpReqAndRes.m_isViewFolder = true;
 
-                XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(ROOT, "1");
+                XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(ROOT, FOLDER);
                 string url = CommonURLs.getcataAndCont();
                 description.Text = "";
                 this.loading.Visible = true;
@@ -413,7 +413,7 @@ namespace CommonWindow
                 httpReqAndRes.m_currentPage = 1;
                 m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
                 m_HttpReqAndRes.m_isViewFolder = true;
-                XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(_tag.ID.Trim(), "1");
+                XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(_tag.ID.Trim(), FOLDER);
 
                 string url = CommonURLs.getcataAndCont();
                 description.Text = "";
@@ -505,7 +505,7 @@ namespace CommonWindow
                 httpReqAndRes.m_currentPage = 1;
                 m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
                 m_HttpReqAndRes.m_isViewFolder = true;
-                XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(ROOT, "1");
+                XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(ROOT, FOLDER);
                 string url = CommonURLs.getcataAndCont();
                 description.Text = "";
 
@@ -543,7 +543,7 @@ namespace CommonWindow
             httpReqAndRes.m_currentPage = 1;
             m_HttpReqAndRes = new httpReqAndRes(callback_sys_CatalogAndContentResponse, callback_reqHttpError);
             m_HttpReqAndRes.m_isViewFolder = true;
-            XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(m_currentFolderID, "1");
+            XmlDocument xmlContentDoc = m_HttpReqAndRes.getTreetoXml(m_currentFolderID, FOLDER);
             string url = CommonURLs.getcataAndCont();
             description.Text = "";
             this.loading.Visible = true;

@@ -176,7 +176,7 @@ namespace CommonWindow
                 //ASYNCHRONOUS CALL:
 
 
-                IAsyncResult r = (IAsyncResult)webRequest.BeginGetRequestStream
+                IAsyncResult r = webRequest.BeginGetRequestStream
                 (new AsyncCallback(GetRequestStreamCallback), webRequest);
 
 
@@ -227,7 +227,7 @@ namespace CommonWindow
 
                 // Start the asynchronous operation to get the response
                 IAsyncResult r =
-                    (IAsyncResult)webRequest.BeginGetResponse
+                    webRequest.BeginGetResponse
                     (new AsyncCallback(processHttpResponse), webRequest);
 
 

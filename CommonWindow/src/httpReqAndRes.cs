@@ -26,7 +26,7 @@ namespace CommonWindow
         public static int m_totalCount = 0;
         /// <summary>
         /// Icon indices into the list view's image list. The values must follow the order of the
-        /// images there. WORD, PPT and EXCEL match the literal 1, 2 and 3 used for Office files.
+        /// images there.
         /// </summary>
         public const int FOLDER = 0;
         public const int WORD = 1;
@@ -226,7 +226,7 @@ namespace CommonWindow
             xmlelem.AppendChild(xmlcontent);
 
             xmlelem = xmldoc.CreateElement("contentName");
-            xmlelem.InnerText = info.Name.ToString();
+            xmlelem.InnerText = info.Name;
             
             xmlcontent.AppendChild(xmlelem);
 
@@ -239,7 +239,7 @@ namespace CommonWindow
             xmlcontent.AppendChild(xmlelem);
 
             xmlelem = xmldoc.CreateElement("contentTAGList");
-            xmlelem.InnerText = xmlelem.InnerText = "11";
+            xmlelem.InnerText = "11";
             xmlcontent.AppendChild(xmlelem);
 
             xmlelem = xmldoc.CreateElement("comlexFlag");
@@ -735,7 +735,7 @@ namespace CommonWindow
                             }
                             item = new ListViewItem(temp);
                             item.Tag = tag;
-                            item.ImageIndex = 0;
+                            item.ImageIndex = FOLDER;
                             folderViewCtrl.Items.Add(item);
                         }
                     }
@@ -789,15 +789,15 @@ namespace CommonWindow
                                     String suffix = ele.InnerText.ToLower();
                                     if (suffix.Equals("doc") || suffix.Equals("docx") || suffix.Equals("dotx") || suffix.Equals("docm") || suffix.Equals("dotm"))
                                     {
-                                        imageIndex = 1;
+                                        imageIndex = WORD;
                                     }
                                     else if (suffix.Equals("ppt") || suffix.Equals("pptx") || suffix.Equals("potx") || suffix.Equals("ppsx") || suffix.Equals("ppam") || suffix.Equals("pptm") || suffix.Equals("ppam") || suffix.Equals("pptm"))
                                     {
-                                        imageIndex = 2;
+                                        imageIndex = PPT;
                                     }
                                     else if (suffix.Equals("xls") || suffix.Equals("xlsx") || suffix.Equals("xltx") || suffix.Equals("xlsm") || suffix.Equals("xltm") || suffix.Equals("xlam") || suffix.Equals("xlsb") || suffix.Equals("xslt"))
                                     {
-                                        imageIndex = 3;
+                                        imageIndex = EXCEL;
                                     }
                                     else
                                     {
@@ -894,8 +894,8 @@ namespace CommonWindow
                             {
                                 // double.Parse uses the current culture; the value is a byte
                                 // count.
-                                double sInt = double.Parse(size);
-                                temp[1] = getCapacity(sInt);
+                                double fileSize = double.Parse(size);
+                                temp[1] = getCapacity(fileSize);
                             }
                             else
                             {
@@ -1001,7 +1001,7 @@ namespace CommonWindow
                 req.Headers["Authorization"] = CommonEncode.getAuthorization();
                 req.ContentType = "text/xml;charset=utf-8";
                 req.Method = "POST";
-                IAsyncResult r = (IAsyncResult)req.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), req);
+                IAsyncResult r = req.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), req);
                 // The 4000 ms timeout covers only obtaining the request stream. A second 4000 ms
                 // wait covers the response, so a call can take about 8 seconds before reading
                 // begins.
@@ -1031,7 +1031,7 @@ namespace CommonWindow
                     postStream.Write(byteArray, 0, byteArray.Length);
                     postStream.Close();
                 }
-                IAsyncResult r = (IAsyncResult)webRequest.BeginGetResponse(new AsyncCallback(processHttpResponse), webRequest);
+                IAsyncResult r = webRequest.BeginGetResponse(new AsyncCallback(processHttpResponse), webRequest);
                 ThreadPool.RegisterWaitForSingleObject(r.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), webRequest, 4000, true);
             }
             catch (Exception e)
