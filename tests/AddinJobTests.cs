@@ -105,7 +105,7 @@ namespace Tests
         /// FormSaveFile2.callback_toUpResponse, FormOpenFile2.callback_toDownResponse); under Mono a link
         /// label repainting meanwhile fails (null clip region) and, with no ThreadException handler, Mono
         /// then closes every form (Application.Exit). That paint failure is let pass, since it comes from
-        /// those first-commit handlers racing Mono's non-thread-safe WinForms, not from the job; any
+        /// those handlers racing Mono's non-thread-safe WinForms, not from the job; any
         /// other exception on the UI thread fails the test.
         /// </summary>
         private static void LetLinkPaintFail(Action act)

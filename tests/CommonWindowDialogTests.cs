@@ -220,6 +220,9 @@ namespace Tests
             }
             finally
             {
+                // An add-in loaded by another test looks for updates 10 s later; it must not find
+                // a forced update still on offer.
+                ServeUpdate("2113053113360000", "false");
                 UserInfoTools.setForceUpdate(null, null);
             }
         }
