@@ -252,7 +252,7 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(folder, "子"));
             for (int i = 0; i < 200; i++)
             {
-                File.WriteAllText(Path.Combine(folder, "f" + i.ToString("D3") + ".txt"), "x");
+                Directory.CreateDirectory(Path.Combine(folder, "页" + i.ToString("D3")));
             }
             try
             {
@@ -286,6 +286,47 @@ namespace Tests
                 Assert.Equal("请等待前一个请求返回！", said);
                 Assert.Equal("已加载201项,共201项", CloudDriveFixture.Find(form, "currentPageLabel").Text);
                 Assert.Equal(1, CloudDriveFixture.Find(form, "folderPaths").Controls.Count);
+
+                // The save dialog, which lists folders alone, refuses the same way.
+                UserInfoTools.setFolderPath("");
+                FormSaveFile2 save = new FormSaveFile2(Path.Combine(m_local, "文.doc"), false);
+                MethodInfo activate = typeof(FormSaveFile2).GetMethod("listView1_ItemActivate", BindingFlags.NonPublic | BindingFlags.Instance);
+                scrollToEnd = typeof(FormSaveFile2).GetMethod("m_listView_ScrollToEnd", BindingFlags.NonPublic | BindingFlags.Instance);
+                said = null;
+                Func<string, Func<bool>> openInSave = name => delegate
+                {
+                    if (Row(save, name) == null)
+                    {
+                        return false;
+                    }
+                    Row(save, name).Selected = true;
+                    activate.Invoke(save, new object[] { null, EventArgs.Empty });
+                    return true;
+                };
+
+                CloudDriveFixture.Run(save, 20000,
+                    openInSave("翻页中"),
+                    () => CloudDriveFixture.Find(save, "currentPageLabel").Text == "已加载200项,共201项",
+                    delegate
+                    {
+                        scrollToEnd.Invoke(save, new object[] { null, new ScrollEventArgs(ScrollEventType.EndScroll, 199) });
+                        openInSave("子")();
+                        said = CloudDriveFixture.Find(save, "description").Text;
+                        return true;
+                    },
+                    delegate
+                    {
+                        if (CloudDriveFixture.Find(save, "loading").Visible)
+                        {
+                            return false;
+                        }
+                        save.Close();
+                        return true;
+                    });
+
+                Assert.Equal("请等待前一个请求返回！", said);
+                Assert.Equal("已加载201项,共201项", CloudDriveFixture.Find(save, "currentPageLabel").Text);
+                Assert.Equal(1, CloudDriveFixture.Find(save, "folderPaths").Controls.Count);
             }
             finally
             {

@@ -405,7 +405,12 @@ namespace CommonWindow
         {
             TreeNodeTag _tag = this.listView1.SelectedItems[0].Tag as TreeNodeTag;
 
-            if (_tag.isFolder && !_tag.update)
+            // As in the open dialog, a folder's listing must come back before another request.
+            if (loading.Visible)
+            {
+                description.Text = "请等待前一个请求返回！";
+            }
+            else if (_tag.isFolder && !_tag.update)
             {
                 m_currentFolderID = _tag.ID.Trim();
                 m_currentFolderName = this.listView1.SelectedItems[0].Text;
