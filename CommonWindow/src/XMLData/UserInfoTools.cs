@@ -60,7 +60,12 @@ namespace CommonWindow.XMLData
 
                 string filepath = userfolderpath + m_appfile;
                 string text = File.ReadAllText(filepath);
-                return UserInfoObject(text);
+                UserInfo userinfo = UserInfoObject(text);
+                // Every caller reads info, so a file without it counts as no file.
+                if (userinfo != null && userinfo.info != null)
+                {
+                    return userinfo;
+                }
             }
             catch (Exception e)
             {
