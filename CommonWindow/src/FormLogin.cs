@@ -788,7 +788,7 @@ namespace CommonWindow
         private void FormLogin_Load(object sender, EventArgs e)
         {
             UserInfo userInfo = UserInfoTools.readFile();
-            if (userInfo != null && userInfo.info != null)
+            if (userInfo != null)
             {
                 this.fxAccount.Text = userInfo.info.user;
                 this.tbPhoneNum.Text = userInfo.info.user;
@@ -883,7 +883,7 @@ namespace CommonWindow
                 this.description.Text = errorMsg;
             }
             UserInfo userInfo = UserInfoTools.readFile();
-            if (userInfo != null && userInfo.info != null && userInfo.info.user != null && !this.tbPhoneNum.Text.Equals(userInfo.info.user))
+            if (userInfo != null && userInfo.info.user != null && !this.tbPhoneNum.Text.Equals(userInfo.info.user))
             {
                 UserInfoTools.writeFile(this.tbPhoneNum.Text, "", "", "", "", "");
             }
