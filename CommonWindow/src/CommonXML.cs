@@ -382,7 +382,7 @@ namespace CommonWindow
             xmlDoc.CreateXmlDeclaration("1.0", "utf-8", "yes");
             XmlNode rootNode;
             XmlElement xmlElem, xmlElem2;
-            XmlElement xmlElemRoot, xmlElemKey, xmlElemOClockTime, xmlElemTime, xmlElemowner, xmlElemReqChunnel, xmlElemResult, xmlElemDevType, xmlElemOS, xmlElemDevMod, xmlElemClientVer;
+            XmlElement xmlElemRoot, xmlElemKey, xmlElemOClockTime, xmlElemTime, xmlElemowner, xmlElemReqChannel, xmlElemResult, xmlElemDevType, xmlElemOS, xmlElemDevMod, xmlElemClientVer;
 
             //添加root子节点
             rootNode = xmlDoc.CreateElement("recordOprLogEx");
@@ -419,11 +419,11 @@ namespace CommonWindow
             xmlElemRoot.AppendChild(xmlElemowner);
 
             //请求渠道
-            xmlElemReqChunnel = xmlDoc.CreateElement("reqChannel");
+            xmlElemReqChannel = xmlDoc.CreateElement("reqChannel");
             // The request channel and the device fields below are fixed values, identifying a
             // Windows PC client.
-            xmlElemReqChunnel.InnerText = "10000029";
-            xmlElemRoot.AppendChild(xmlElemReqChunnel);
+            xmlElemReqChannel.InnerText = "10000029";
+            xmlElemRoot.AppendChild(xmlElemReqChannel);
 
             //操作结果
             xmlElemResult = xmlDoc.CreateElement("result");

@@ -811,14 +811,14 @@ namespace CommonWindow
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.LoadXml(responseXML);
                     XmlElement documentElement = xmlDocument.DocumentElement;
-                    XmlNodeList elementsByTagName = documentElement.GetElementsByTagName("return");
-                    if (0 < elementsByTagName.Count)
+                    XmlNodeList returnNodes = documentElement.GetElementsByTagName("return");
+                    if (0 < returnNodes.Count)
                     {
-                        if (elementsByTagName[0].InnerText.Equals("9441"))
+                        if (returnNodes[0].InnerText.Equals("9441"))
                         {
                             this.description.Text = "验证码输入错误！";
                         }
-                        else if (elementsByTagName[0].InnerText.Equals("9442"))
+                        else if (returnNodes[0].InnerText.Equals("9442"))
                         {
                             this.description.Text = "验证码已失效，请重新获取！";
                         }
@@ -897,10 +897,10 @@ namespace CommonWindow
                 XmlDocument xmlDocument = new XmlDocument();
                 xmlDocument.LoadXml(responseXML);
                 XmlElement documentElement = xmlDocument.DocumentElement;
-                XmlNodeList elementsByTagName = documentElement.GetElementsByTagName("credential");
-                if (0 < elementsByTagName.Count)
+                XmlNodeList credentials = documentElement.GetElementsByTagName("credential");
+                if (0 < credentials.Count)
                 {
-                    XmlElement credential = (XmlElement)elementsByTagName.Item(0);
+                    XmlElement credential = (XmlElement)credentials.Item(0);
                     string fetionToken = credential.GetAttribute("c");
                     string url = CommonURLs.getloginURL();
                     m_fetionToken = fetionToken;

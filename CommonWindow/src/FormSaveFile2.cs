@@ -322,17 +322,17 @@ namespace CommonWindow
                 // the current folder. A value without ';', or with fewer ids than names, throws
                 // here, and InitializeFolderList catches it.
                 string[] FolderNameTree = PreFolder.Split(';');
-                string[] FolderNameLIst = FolderNameTree[0].Split('\\');
+                string[] FolderNameList = FolderNameTree[0].Split('\\');
                 m_folderPath = FolderNameTree[0];
-                string[] FolderIDLIst = FolderNameTree[1].Split('\\');
+                string[] FolderIDList = FolderNameTree[1].Split('\\');
 
                 this.folderPaths.Controls.Clear();
                 // Set to true so each appendFolderPath call in the loop adds one crumb.
                 this.m_enablePathDirection = true;
-                for (int i = 0; i < FolderNameLIst.Length; i++)
+                for (int i = 0; i < FolderNameList.Length; i++)
                 {
-                    this.m_currentFolderID = FolderIDLIst[i];
-                    this.m_currentFolderName = FolderNameLIst[i];
+                    this.m_currentFolderID = FolderIDList[i];
+                    this.m_currentFolderName = FolderNameList[i];
                     appendFolderPath();
                 }
                 // getFolderPath returns ";" when the breadcrumb is empty. That splits into one

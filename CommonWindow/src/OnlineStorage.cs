@@ -165,13 +165,13 @@ namespace CommonWindow
                
                 // Only the SHA-1 hex of the prefixed password goes into the body, never the
                 // password itself.
-                string str = "fetion.com.cn:" + password;
-                str = CalculateSHA1(str);
+                string digest = "fetion.com.cn:" + password;
+                digest = CalculateSHA1(digest);
                 // Built before BeginGetRequestStream because the stream callback reads it. The
                 // phone number is inserted as given, without URL encoding.
                 m_reqXML =
                 "mobileno=" + phone + "&domains=caiyun.10086.cn&v4digest-type=1&v4digest=" +
-                str + "&pid=&pic=&algorithm=picc-Login";
+                digest + "&pid=&pic=&algorithm=picc-Login";
                 
                 //ASYNCHRONOUS CALL:
 

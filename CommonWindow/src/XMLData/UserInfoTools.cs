@@ -290,7 +290,7 @@ namespace CommonWindow.XMLData
 
 
 
-        public static string UserInfoXml(UserInfo emp)
+        public static string UserInfoXml(UserInfo userinfo)
         {
           MemoryStream stream = null;
           StreamWriter writer = null;
@@ -299,7 +299,7 @@ namespace CommonWindow.XMLData
             stream = new MemoryStream();
             writer = new StreamWriter(stream, System.Text.Encoding.Unicode);
             var serializer = new XmlSerializer(typeof(UserInfo));
-            serializer.Serialize(writer, emp);
+            serializer.Serialize(writer, userinfo);
             int count = (int)stream.Length;
             var arr = new byte[count];
             stream.Seek(0, SeekOrigin.Begin);
