@@ -31,9 +31,6 @@ namespace OfficeCheck
             String sStatus = "";
             try
             {
-                string folderPath = sBaseDir;
-
-
                 {
                     using (var key = Registry.ClassesRoot.CreateSubKey(extensibilityProgID_Word + @"\CLSID"))
                     {
@@ -154,8 +151,6 @@ namespace OfficeCheck
             String sStatus = "";
             try
             {
-                string folderPath = sBaseDir;
-
                 if (null != sCrmUser)
                 {
                     // Existing entries are deleted first so values no longer written do not
@@ -200,9 +195,9 @@ namespace OfficeCheck
                             // loaded.
                             key.SetValue("LoadBehavior", 3, RegistryValueKind.DWord);
                             // The "|vstolocal" suffix loads the manifest from the install folder;
-                            // folderPath must not change after installation or the add-in will not
+                            // sBaseDir must not change after installation or the add-in will not
                             // load.
-                            key.SetValue("Manifest", @"file:///" + folderPath + "\\Wordcli.vsto|vstolocal");
+                            key.SetValue("Manifest", @"file:///" + sBaseDir + "\\Wordcli.vsto|vstolocal");
 
                             LogUtil.Log(LogLevel.DEBUG, "Set key: {0}", valuePath);
                         }
@@ -213,7 +208,7 @@ namespace OfficeCheck
                             key.SetValue("Description", @"BelreLor PowerPoint Addin for PowerPoint 2007/2010.");
                             key.SetValue("FriendlyName", @"BelreLor PowerPoint Addin for PowerPoint 2007/2010.");
                             key.SetValue("LoadBehavior", 3, RegistryValueKind.DWord);
-                            key.SetValue("Manifest", @"file:///" + folderPath + "\\PowerPointcli.vsto|vstolocal");
+                            key.SetValue("Manifest", @"file:///" + sBaseDir + "\\PowerPointcli.vsto|vstolocal");
 
                             LogUtil.Log(LogLevel.DEBUG, "Set key: {0}", valuePath);
                         }
@@ -224,7 +219,7 @@ namespace OfficeCheck
                             key.SetValue("Description", @"BelreLor Excel Addin for Excel 2007/2010.");
                             key.SetValue("FriendlyName", @"BelreLor Excel Addin for Excel 2007/2010.");
                             key.SetValue("LoadBehavior", 3, RegistryValueKind.DWord);
-                            key.SetValue("Manifest", @"file:///" + folderPath + "\\ExcelWorkbook1cli.vsto|vstolocal");
+                            key.SetValue("Manifest", @"file:///" + sBaseDir + "\\ExcelWorkbook1cli.vsto|vstolocal");
 
                             LogUtil.Log(LogLevel.DEBUG, "Set key: {0}", valuePath);
                         }

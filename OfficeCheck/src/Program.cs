@@ -554,15 +554,13 @@ namespace OfficeCheck
                         sVstoPath = GetVstoFilePath(bWindows64);
                         if (sVstoPath == null)
                         {
-                            RegistryKey rkSubKey = null;
-                            rkSubKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DrasaLio\BelreLorAddons");
+                            RegistryKey rkSubKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DrasaLio\BelreLorAddons");
                             rkSubKey.SetValue("vsto", "0");
                             rkSubKey.Close();
                         }
                         else
                         {
-                            RegistryKey rkSubKey = null;
-                            rkSubKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DrasaLio\BelreLorAddons");
+                            RegistryKey rkSubKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DrasaLio\BelreLorAddons");
                             rkSubKey.SetValue("vsto", "1");
                             rkSubKey.Close();
                         }
